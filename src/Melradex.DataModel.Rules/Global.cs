@@ -1,4 +1,4 @@
-using Spi.Shared.Log;
+using Melradex.Shared.Log;
 
 using System;
 using System.IO;

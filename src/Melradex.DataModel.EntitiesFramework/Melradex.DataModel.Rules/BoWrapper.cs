@@ -41,7 +41,7 @@ namespace Melradex.DataModel.Rules
             return result;
         }
 
-        public int getMELRADEXSession([MarshalAs(UnmanagedType.IUnknown)] object Seesion)
+        public int getSPISession([MarshalAs(UnmanagedType.IUnknown)] object Seesion)
         {
             Global.BoInterface = this;
             return 1;

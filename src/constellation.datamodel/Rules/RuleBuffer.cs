@@ -4,10 +4,6 @@ using System.Windows.Forms;
 using System.Data;
 using Melradex.DataModel;
 using System.Runtime.InteropServices;
-using Spi.Services;
-using Melradex.DataModel.Entities;
-using Melradex.DataModel.Rules.Services;
-using Melradex.DataModel.Interop;
 
 namespace Melradex.DataModel.Rules
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Melradex.Shared.Log;
 using System.Windows.Forms;
-using Melradex.Services;
 using Melradex.Services.Resources;
 using Melradex.Shared.DataConnection;
 using System.IO;

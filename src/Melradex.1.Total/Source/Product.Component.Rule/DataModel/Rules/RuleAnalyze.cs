@@ -6,17 +6,14 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
-using Spi.Services;
 using Spi.Services.Basic;
 using Melradex.DataModel.DataDictionary;
 using Melradex.DataModel.EntitiesFramework;
 using Melradex.DataModel.EntitiesFramework.Core;
-using Spi.Shared.DataConnection;
-using Spi.Shared.Log;
+using Melradex.Shared.DataConnection;
+using Melradex.Shared.Log;
 using Spi.Shared.SpiException;
-using Melradex.DataModel.Query;
 using Spi.Services.Contracts.Query;
-using Spi.Services.Contracts.Unit;
 using SP.QueryEngine;
 
 namespace Melradex.DataModel.Rules
@@ -120,6 +117,8 @@ namespace Melradex.DataModel.Rules
         }
         public long DbConnect(string sConnect)
         {
+            SqlExecuter.Instance.Connect(sConnect);
+            this.DDService.OpenDD();
             return 0L;
         }
         public long DbConnect(string Servername, string DataBase, string PassName, string LogName, long DataBaseType)
