@@ -1,0 +1,77 @@
+using System.Data;
+using Xunit;
+
+namespace RuleTests
+{
+    public class ItemRuleTests
+    {
+        [Fact]
+        public void ABoThatBreaksAnErrorRuleIsAnErrorTheBufferDescribes()
+        {
+            Session objSession = new Session();
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "range_min=10", "range_max=5");
+
+            Assert.Equal(3, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+
+            DataRow row = objSession.Row("Range check");
+            Assert.Equal("instrument(FT-101).range_max(5) > instrument(FT-101).range_min(10)", row["Description"]);
+            Assert.Equal("Error", row["Status"]);
+            Assert.Equal("5", row["Value1"]);
+            Assert.Equal("10", row["Value2"]);
+        }
+
+        [Fact]
+        public void ABoThatKeepsEveryRulePasses()
+        {
+            Session objSession = new Session();
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "range_min=0", "range_max=100", "status=1", "service=Flow");
+
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+            Assert.Empty(objSession.Buffer().Rows);
+        }
+
+        [Fact]
+        public void ACopyRuleWritesIntoTheRelatedBoAndCommitsIt()
+        {
+            Session objSession = new Session();
+            long nInstrument = objSession.LoadBo("instrument", "instrument_id=1", "tag_name=FT-100", "loop_id=1", "service=Flow");
+            long nLoop = objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Flow");
+            objSession.Host.Relate(nInstrument, 1, nLoop);
+            objSession.Rules.SetValue("service", "Level", nInstrument);
+
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
+
+            Assert.Equal("Level", objSession.Rules.GetValue("loop_service", nLoop));
+            Assert.Equal(1, objSession.Host.Commits(nLoop));
+            Assert.Equal(0, objSession.Host.Commits(nInstrument));
+        }
+
+        [Fact]
+        public void GuiRulesListTheirPropertiesWhenTheirFilterHolds()
+        {
+            Session objSession = new Session();
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "status=2");
+
+            Assert.Equal("range_min,range_max", objSession.Rules.CheckGUIRules(1));
+
+            objSession.Rules.SetValue("status", "1", nIndex);
+            Assert.Equal("", objSession.Rules.CheckGUIRules(1));
+        }
+
+        [Fact]
+        public void SystemRuleModeLeavesUserRulesUnchecked()
+        {
+            Session objSession = new Session();
+            long nInstrument = objSession.NewBo("instrument", "tag_name=FT-101", "service=Level");
+            long nLoop = objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Flow");
+            objSession.Host.Relate(nInstrument, 1, nLoop);
+            Assert.Equal(2, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
+            objSession.Rules.OpenRuleBuffer();
+
+            objSession.Rules.RuleSystemLevelMode(true);
+
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
+            Assert.Empty(objSession.Buffer().Rows);
+        }
+    }
+}
