@@ -2018,6 +2018,8 @@ namespace Melradex.DataModel.Rules
                                     sPrimaryKeyValues = listPrimaryKeyID.ToArray();
 
                                 }
+                                else
+                                    sPrimaryKeyValues = new string[] { sParentValue };
 
                                 if (SaveToDataBase(sTableName, childKeys, sPrimaryKeyValues, sAttribute, sValue))
                                 {
