@@ -19,7 +19,6 @@ namespace Melradex.Shared.DataConnection
     public class ConnectionInfo
     {
         public DatabaseType DBMS = DatabaseType.MySql;
-        public string ConnectionString = "";
     }
 
     /// <summary>
@@ -54,8 +53,6 @@ namespace Melradex.Shared.DataConnection
                 m_Connection.Dispose();
             }
             m_Connection = objConnection;
-            m_ConnectionInfo.ConnectionString = sConnString;
-            m_ConnectionInfo.DBMS = DatabaseType.MySql;
         }
 
         public DataTable Query(string sSql, params object[] args)
