@@ -139,7 +139,8 @@ namespace RuleTests
             Assert.False(objBase.CheckUniquenessRuleName("Loop service", true));
             Assert.True(objBase.CheckUniquenessRuleName("Loop service", false));
             Assert.True(RuleBase.RuleRefGroup(1));
-            Assert.False(RuleBase.AddNewRow("F", 4, "Empty", 3) && RuleBase.RuleRefGroup(4));
+            RuleBase.AddNewRow("F", 4, "Empty", 3);
+            Assert.False(RuleBase.RuleRefGroup(4));
         }
 
         [Fact]
