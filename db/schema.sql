@@ -20,20 +20,22 @@ create table rule_group (
   site_id int not null default 0
 );
 
+-- A rule the rule manager adds as a tree node (RuleBase.AddNewRow) has no priority, items, type,
+-- level or relation until it is edited.
 drop table if exists rule_general;
 create table rule_general (
   rule_id int not null default 0 primary key,
   rule_name varchar(255) not null default '',
   rule_desc varchar(1000) not null default '',
   enable_flg varchar(1) not null default '',
-  priority int not null default 0,
+  priority int null default 0,
   group_id int not null default 0,
   standalone_flg varchar(1) not null default '',
-  item1_id int not null default 0,
-  item2_id int not null default 0,
-  rule_type int not null default 0,
-  rule_level int not null default 0,
-  relation_id int not null default 0,
+  item1_id int null default 0,
+  item2_id int null default 0,
+  rule_type int null default 0,
+  rule_level int null default 0,
+  relation_id int null default 0,
   proj_id int not null default 0,
   plant_id int not null default 0,
   area_id int not null default 0,

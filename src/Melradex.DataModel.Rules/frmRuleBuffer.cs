@@ -55,6 +55,7 @@ namespace Melradex.DataModel.Rules
                 sTag = "";
                 nNewRow = dataGridView1.Rows.Add();
                 dataGridView1.Rows[nNewRow].Cells["RuleName"].Value = dRow["name"].ToString();
+                dataGridView1.Rows[nNewRow].Cells["RuleName"].Tag = dRow;
                 dataGridView1.Rows[nNewRow].Cells["Desc"].Value = dRow["description"].ToString();
                 dataGridView1.Rows[nNewRow].Cells["Status"].Value = dRow["status"].ToString();
 
@@ -127,19 +128,20 @@ namespace Melradex.DataModel.Rules
                         sSol = dataGridView1.Rows[i].Cells["Solution"].Value.ToString();
                     }
 
+                    DataRow dRow = (DataRow)dataGridView1.Rows[i].Cells["RuleName"].Tag;
                     if (sSol == "" || sSol == sApprove)
                     {
-                        RBuffer.dsBuffer.Tables[0].Rows[i]["solution"] = 0;
+                        dRow["solution"] = 0;
                         continue;
                     }
                     if (sSol == sCopy_12)
                     {
-                        RBuffer.dsBuffer.Tables[0].Rows[i]["solution"] = 1;
+                        dRow["solution"] = 1;
                         continue;
                     }
                     if (sSol == sCopy_21)
                     {
-                        RBuffer.dsBuffer.Tables[0].Rows[i]["solution"] = 2;
+                        dRow["solution"] = 2;
                         continue;
                     }
                 }
@@ -240,7 +242,7 @@ namespace Melradex.DataModel.Rules
 
             nX = RuleName.Width + Desc.Width + Status.Width + dataGridView1.RowHeadersWidth + dataGridView1.Left - dataGridView1.HorizontalScrollingOffset;
 
-            for (int i = 0; i < dataGridView1.CurrentCellAddress.Y; i++)
+            for (int i = dataGridView1.FirstDisplayedScrollingRowIndex; i < dataGridView1.CurrentCellAddress.Y; i++)
             {
                 nY = nY + dataGridView1.Rows[i].Height;
             }

@@ -1,4 +1,5 @@
-// The plug-in the sample rules 'Steam range' (Custom Validation) and 'Water range' (Custom Update) name.
+// The plug-in the sample rules 'Steam range' (Custom Validation) and 'Water range' (Custom Update) name,
+// and the Custom Update on loops that the tests add.
 using System;
 using SPIExternalService;
 
@@ -24,6 +25,13 @@ namespace RulePlugin
         {
             CalcReturnInfo objResult = new CalcReturnInfo();
             objResult.bRet = true;
+            if (objParm.ItemType == "loop")
+            {
+                // A loop's service records whether its name, the last attribute handed in, was modified.
+                objResult.AttrName = new[] { "loop_service" };
+                objResult.AttrValue = new[] { objParm.AttrName[objParm.AttrName.Length - 1] + " modified: " + objParm.IsModified[objParm.IsModified.Length - 1] };
+                return objResult;
+            }
             objResult.AttrName = new[] { "range_min", "range_max" };
             objResult.AttrValue = new[] { "0", "100" };
             return objResult;

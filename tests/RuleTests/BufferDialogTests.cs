@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -35,22 +36,31 @@ namespace RuleTests
         }
 
         /// <summary>
-        /// A new instrument whose service differs from its loop's: one Warning row.
+        /// A new instrument (BO 1) whose service differs from that of each of its loops (BOs 2, 3, ...): one Warning row a loop.
         /// </summary>
-        private static Session ServiceInconsistency(out long nLoop)
+        private static Session LoopsInconsistency(int nLoops)
         {
             Session objSession = new Session();
             long nInstrument = objSession.NewBo("instrument", "tag_name=FT-101", "service=Level");
-            nLoop = objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Flow");
-            objSession.Host.Relate(nInstrument, 1, nLoop);
+            for (int i = 1; i <= nLoops; i++)
+            {
+                objSession.Host.Relate(nInstrument, 1, objSession.LoadBo("loop", "loop_id=" + i, "loop_name=L-" + (100 + i), "loop_service=Flow"));
+            }
             Assert.Equal(2, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
             return objSession;
+        }
+
+        private static void Click(DataGridView objGrid, int nRow)
+        {
+            objGrid.CurrentCell = objGrid.Rows[nRow].Cells["Solution"];
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objGrid, new object[] { EventArgs.Empty });
         }
 
         [Fact]
         public void AcceptingACopySetsTheValueAndCommitsTheBo()
         {
-            Session objSession = ServiceInconsistency(out long nLoop);
+            Session objSession = LoopsInconsistency(1);
+            long nLoop = 2;
             string[] sRows = null;
             object[] sChoices = null;
 
@@ -59,8 +69,7 @@ namespace RuleTests
                 DataGridView objGrid = Control<DataGridView>(objForm, "dataGridView1");
                 ComboBox objSolution = Control<ComboBox>(objForm, "cmbSolution");
                 sRows = objGrid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells["RuleName"].Value + ": " + row.Cells["Status"].Value).ToArray();
-                objGrid.CurrentCell = objGrid.Rows[0].Cells["Solution"];
-                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objGrid, new object[] { EventArgs.Empty });
+                Click(objGrid, 0);
                 sChoices = objSolution.Items.Cast<object>().ToArray();
                 objSolution.SelectedItem = "Copy data from item1 to item2";
                 Control<Button>(objForm, "btnAccept").PerformClick();
@@ -74,9 +83,49 @@ namespace RuleTests
         }
 
         [Fact]
+        public void AChoiceInASortedGridGoesToItsOwnRow()
+        {
+            Session objSession = LoopsInconsistency(2);
+
+            Assert.True(ViewBuffer(objSession, objForm =>
+            {
+                DataGridView objGrid = Control<DataGridView>(objForm, "dataGridView1");
+                objGrid.Sort(objGrid.Columns["Desc"], ListSortDirection.Descending);
+                objGrid.Rows[0].Cells["Solution"].Value = "Copy data from item1 to item2";
+                Control<Button>(objForm, "btnAccept").PerformClick();
+            }));
+
+            Assert.Equal("Flow", objSession.Rules.GetValue("loop_service", 2));
+            Assert.Equal("Level", objSession.Rules.GetValue("loop_service", 3));
+        }
+
+        [Fact]
+        public void TheSolutionListOpensOverTheCellOfAScrolledGrid()
+        {
+            Session objSession = LoopsInconsistency(20);
+            int nUnscrolled = 0;
+            int nScrolled = -1;
+
+            ViewBuffer(objSession, objForm =>
+            {
+                DataGridView objGrid = Control<DataGridView>(objForm, "dataGridView1");
+                ComboBox objSolution = Control<ComboBox>(objForm, "cmbSolution");
+                Click(objGrid, 2);
+                nUnscrolled = objSolution.Top;
+                objGrid.FirstDisplayedScrollingRowIndex = 10;
+                Click(objGrid, 12);
+                nScrolled = objSolution.Top;
+                Control<Button>(objForm, "btnClose").PerformClick();
+            });
+
+            Assert.Equal(nUnscrolled, nScrolled);
+        }
+
+        [Fact]
         public void RejectingChangesNothing()
         {
-            Session objSession = ServiceInconsistency(out long nLoop);
+            Session objSession = LoopsInconsistency(1);
+            long nLoop = 2;
 
             bool bAccepted = ViewBuffer(objSession, objForm =>
             {

@@ -29,6 +29,16 @@ namespace RuleTests
         }
 
         [Fact]
+        public void ALookupValueTheTableLacksKeepsItsValue()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Fluid recorded', 1, 0, 0, 0", "4502, 'C', 1, 109, 0, 0, 0, 8, 3, ''");
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "fluid_id=9");
+
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+        }
+
+        [Fact]
         public void AValueInASupportingTableIsReadAndWritten()
         {
             Session objSession = new Session();
@@ -41,6 +51,16 @@ namespace RuleTests
             Assert.Equal("FT-101", row["Value1"]);
             Assert.Equal("FT-100", row["Value2"]);
             Assert.Equal("FT-101", SqlExecuter.Instance.Query("select spec_sheet from instrument_spec where instrument_id = 1").Rows[0][0]);
+        }
+
+        [Fact]
+        public void AWriteTheDatabaseRefusesFailsTheCheck()
+        {
+            Session objSession = new Session();
+            long nIndex = objSession.LoadBo("instrument", "instrument_id=1", "tag_name=FT-100", "loop_id=1");
+            objSession.Rules.SetValue("tag_name", new string('F', 65), nIndex);
+
+            Assert.Equal(-1, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
         }
 
         [Fact]
@@ -68,6 +88,16 @@ namespace RuleTests
 
             objSession.Rules.OpenRuleBuffer();
             objSession.Rules.SetValue("loop_id", "2", nIndex);
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+        }
+
+        [Fact]
+        public void AUniquenessScopedByAnEmptyNumberIsChecked()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Unique tag per range', 1, 0, 0, 0", "4502, 'C', 1, 102, 1, 107, 0, 13, 3, ''");
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101");
+
             Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
         }
     }

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using Xunit;
 
 namespace RuleTests
@@ -44,6 +45,53 @@ namespace RuleTests
             Assert.Equal("Level", objSession.Rules.GetValue("loop_service", nLoop));
             Assert.Equal(1, objSession.Host.Commits(nLoop));
             Assert.Equal(0, objSession.Host.Commits(nInstrument));
+            long nStart = 0;
+            long nCount = 0;
+            Assert.Equal(1, objSession.Rules.ReteriveRelatedItems(1, ref nStart, ref nCount, nInstrument));
+            Assert.Equal(nLoop, nStart);
+            Assert.Equal(1, nCount);
+        }
+
+        [Fact]
+        public void EachRuleReadsTheBosOfItsOwnRelation()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Loop service again', 1, 2, 0, 1", "4502, 'C', 1, 105, 2, 203, 0, 1, 2, ''");
+            objSession.AddRule("4003, 'Secondary loop service', 1, 2, 0, 4", "4503, 'C', 1, 105, 2, 203, 0, 1, 2, ''");
+            objSession.AddRule("4004, 'Loop tag given', 1, 0, 0, 0", "4504, 'C', 1, 104, 0, 0, 0, 8, 2, ''");
+            long nInstrument = objSession.NewBo("instrument", "tag_name=FT-101", "service=Level", "loop_tag=");
+            objSession.Host.Relate(nInstrument, 1, objSession.LoadBo("loop", "loop_id=2", "loop_name=L-200", "loop_service=Level"));
+            objSession.Host.Relate(nInstrument, 4, objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Flow"));
+            objSession.Host.Relate(nInstrument, 4, objSession.LoadBo("loop", "loop_id=3", "loop_name=L-300", "loop_service=Level"));
+
+            Assert.Equal(2, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
+
+            DataRow[] rows = objSession.Buffer().Rows.Cast<DataRow>().ToArray();
+            Assert.Equal(new[] { "Secondary loop service", "Loop tag given" }, rows.Select(row => row["Name"]));
+            Assert.Equal("instrument(FT-101).service(Level) = loop(L-100).loop_service(Flow)", rows[0]["Description"]);
+        }
+
+        [Fact]
+        public void AnEqualityOnANumberComparesItsValue()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Standard range', 1, 0, 0, 0", "4502, 'C', 1, 107, 0, 0, 0, 1, 3, '100'");
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "range_min=0", "range_max=50");
+
+            Assert.Equal(3, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+
+            objSession.Rules.OpenRuleBuffer();
+            objSession.Rules.SetValue("range_max", "100", nIndex);
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+        }
+
+        [Fact]
+        public void AFailedHostCallIsAFailure()
+        {
+            Session objSession = new Session();
+
+            Assert.Equal(-1, objSession.Rules.CommitItem(1));
+            Assert.Equal(-1, objSession.Rules.CreateItem(1));
         }
 
         [Fact]

@@ -45,6 +45,19 @@ namespace RuleTests
         }
 
         [Fact]
+        public void ACalculationOnAnotherItemGetsTheModifiedFlagsOfItsNames()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Loop calculation', 2, 0, 0, 0", "4502, 'C', 2, 203, 0, 0, 0, 16, 1, 'RulePlugin.RangeService'");
+            long nLoop = objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Flow");
+            objSession.Rules.SetValue("loop_name", "L-101", nLoop);
+
+            Assert.Equal(0, objSession.Rules.CheckItemRules(0, false, 1, nLoop));
+
+            Assert.Equal("loop_name modified: True", objSession.Rules.GetValue("loop_service", nLoop));
+        }
+
+        [Fact]
         public void AMissingPluginIsAnInconsistency()
         {
             string sEmpty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;

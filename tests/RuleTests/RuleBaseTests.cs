@@ -41,10 +41,14 @@ namespace RuleTests
             Assert.True(RuleBase.AddNewRow("F", 4, "Temperatures", 1));
             Assert.True(RuleBase.UpdateGroupData(4, "Temperature"));
             Assert.True(RuleBase.UpdateRuleName(101, "Range order"));
+            Assert.True(RuleBase.AddNewRow("R", 4002, "Level check", 3));
+            SaveAndReload(objBase);
+            Assert.True(RuleBase.UpdateRuleName(4002, "Level limit"));
             SaveAndReload(objBase);
 
             Assert.Equal(1, Rows(objBase.GetGroupDset, "group_name = 'Temperature'").Single()["parent_id"]);
             Assert.Single(Rows(objBase.GetRuleData, "rule_id = 101 and rule_name = 'Range order'"));
+            Assert.Equal(3, Rows(objBase.GetRuleData, "rule_name = 'Level limit'").Single()["group_id"]);
         }
 
         [Fact]
@@ -85,11 +89,14 @@ namespace RuleTests
 
             Assert.Equal(5001, objBase.DuplicateRule(3, 4001));
             Assert.Equal(5002, objBase.DuplicateRule(3, 4001));
+            Assert.True(RuleBase.AddNewRow("R", 4002, "Operator's check", 3));
+            Assert.Equal(5003, objBase.DuplicateRule(3, 4002));
             SaveAndReload(objBase);
 
             Assert.Equal("Copy of Loop service", Rows(objBase.GetRuleData, "rule_id = 5001").Single()["rule_name"]);
             Assert.Equal("Copy1 of Loop service", Rows(objBase.GetRuleData, "rule_id = 5002").Single()["rule_name"]);
             Assert.Equal(203, Rows(objBase.GetRuleCondition, "rule_id = 5002").Single()["attribute2_id"]);
+            Assert.Equal("Copy of Operator's check", Rows(objBase.GetRuleData, "rule_id = 5003").Single()["rule_name"]);
         }
 
         [Fact]
@@ -138,9 +145,23 @@ namespace RuleTests
             Assert.False(objBase.IsNameExist("R", "Ranges"));
             Assert.False(objBase.CheckUniquenessRuleName("Loop service", true));
             Assert.True(objBase.CheckUniquenessRuleName("Loop service", false));
+            Assert.True(RuleBase.IsItemUnique(101, "Operator's check", "R"));
+            Assert.True(RuleBase.IsItemUnique(3, "Operator's rules", "F"));
+            Assert.False(objBase.IsNameExist("R", "Operator's check"));
+            Assert.True(objBase.CheckUniquenessRuleName("Operator's check", true));
             Assert.True(RuleBase.RuleRefGroup(1));
             RuleBase.AddNewRow("F", 4, "Empty", 3);
             Assert.False(RuleBase.RuleRefGroup(4));
+        }
+
+        [Fact]
+        public void AFailedQueryReturnsItsError()
+        {
+            RuleBase objBase = OpenRepository();
+            string sErr = "";
+
+            Assert.Empty(objBase.GetDataFromSql("select rule_id from no_such_table", ref sErr).Tables);
+            Assert.Contains("no_such_table", sErr);
         }
 
         [Fact]

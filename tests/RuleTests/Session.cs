@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Melradex.DataModel.Rules;
 using Melradex.Host;
+using Melradex.Shared.DataConnection;
 using MySqlConnector;
 using Xunit;
 
@@ -76,6 +77,21 @@ namespace RuleTests
         public long LoadBo(string sItemType, params string[] sValues)
         {
             return Host.LoadBo(sItemType, sValues.Select(sValue => sValue.Split('=')).ToDictionary(sPair => sPair[0], sPair => sPair[1]));
+        }
+
+        /// <summary>
+        /// Adds a rule (rule_id, rule_name, item1_id, item2_id, rule_type, relation_id) with one condition
+        /// (rule_detail_id, condition_type, item1_id, attribute1_id, item2_id, attribute2_id, copy_oper,
+        /// compare_oper, rule_status, property_value) and loads the rule base again; it is checked after the sample's rules.
+        /// </summary>
+        public void AddRule(string sRule, string sCondition)
+        {
+            string sRuleID = sRule.Split(',')[0];
+            SqlExecuter.Instance.InsertOrUpdate("insert into rule_general (rule_id, rule_name, item1_id, item2_id, rule_type, relation_id, enable_flg, standalone_flg, priority)"
+                + " values (" + sRule + ", 'Y', 'Y', " + sRuleID + ")");
+            SqlExecuter.Instance.InsertOrUpdate("insert into rule_detail (rule_id, rule_seq, rule_detail_id, condition_type, item1_id, attribute1_id, item2_id,"
+                + " attribute2_id, copy_oper, compare_oper, rule_status, property_value) values (" + sRuleID + ", 1, " + sCondition + ")");
+            Assert.Equal(1, Rules.OpenRuleService());
         }
 
         /// <summary>

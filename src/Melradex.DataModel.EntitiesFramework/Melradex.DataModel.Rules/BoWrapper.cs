@@ -520,7 +520,7 @@ namespace Melradex.DataModel.Rules
                         }
 
                         Global.Writelog(text2 + " InvokeFunction return null ", 9L);
-                        result = 1L;
+                        result = E_FAIL;
                     }
                     else
                     {
@@ -566,7 +566,7 @@ namespace Melradex.DataModel.Rules
             }
 
             Global.Writelog(text2, 9L);
-            return 1L;
+            return E_FAIL;
         }
 
         public long CreateItem(long Index)
@@ -590,7 +590,7 @@ namespace Melradex.DataModel.Rules
             }
 
             Global.Writelog(text2, 9L);
-            return 1L;
+            return E_FAIL;
         }
 
         public long GetItem(long ID1, long ID2, long ID3, long Index)
@@ -722,7 +722,7 @@ namespace Melradex.DataModel.Rules
                     }
 
                     Global.Writelog(text2, 9L);
-                    result = Convert.ToInt32(text);
+                    result = S_OK;
                 }
                 else
                 {

@@ -105,7 +105,7 @@ namespace Melradex.DataModel.Rules
                     else
                         sSql = sSql.Replace(" WHERE ", " (NOLOCK) WHERE ");
                 }                    
-                GetDataObject(sSql, ref ds,string.Empty);
+                sError = GetDataObject(sSql, ref ds,string.Empty);
                 return ds;
             }
             catch (Exception Err)
@@ -219,12 +219,12 @@ namespace Melradex.DataModel.Rules
             if (sItemType == "F")
             {
                 oSet = RuleBase.DsGroup;
-                sExpression = "group_id <> " + lItemID.ToString() + " and group_name = '" + sItemName + "'";
+                sExpression = "group_id <> " + lItemID.ToString() + " and group_name = '" + sItemName.Replace("'", "''") + "'";
             }
             else if (sItemType == "R")
             {
                 oSet = RuleBase.DsRuleData;
-                sExpression = "rule_id <> " + lItemID.ToString() + " and rule_name = '" + sItemName + "'";
+                sExpression = "rule_id <> " + lItemID.ToString() + " and rule_name = '" + sItemName.Replace("'", "''") + "'";
             }
 
             if (oSet == null) return true;
@@ -269,7 +269,7 @@ namespace Melradex.DataModel.Rules
                 sNameOrID = "rule_name";
             }
 
-            if (oSet.Tables[0].Select(sNameOrID + " = '" + sName + "'").Length > 0)
+            if (oSet.Tables[0].Select(sNameOrID + " = '" + sName.Replace("'", "''") + "'").Length > 0)
                 return true;
             return false;
 
@@ -288,14 +288,15 @@ namespace Melradex.DataModel.Rules
                 oSet = RuleBase.DsGroup;
                 sIDCol = "group_id";
                 sNameCol = "group_name";
+                sParentCol = "parent_id";
             }
             else if (sItemType == "R")
             {
                 oSet = RuleBase.DsRuleData;
                 sIDCol = "rule_id";
                 sNameCol = "rule_name";
+                sParentCol = "group_id";
             }
-            sParentCol = "parent_id";
 
             System.Data.DataTable dtTable = oSet.Tables[0];
             System.Data.DataRow oDataRow = dtTable.NewRow();
@@ -381,6 +382,8 @@ namespace Melradex.DataModel.Rules
                         sNewValue = Rows[j][sParm[i]].ToString();
                         if (sColType[i].ToLower().Contains("string"))
                             sNewValue = "'" + sNewValue.Replace("'", "''") + "'";
+                        else if (sNewValue == "")
+                            sNewValue = "null";
                         sSql = sSql.Substring(0, nPos) + sNewValue + sSql.Substring(nPos + 1);
                         nPos += sNewValue.Length;
                         i++;
@@ -1101,7 +1104,7 @@ namespace Melradex.DataModel.Rules
             System.Data.DataRow[] drRows;
             System.Data.DataRow drNew;
             drRows = DsRuleCond.Tables[0].Select("rule_id = " + nSourceID.ToString());
-            if (drRows.Length == 0) return 1;
+            if (drRows.Length == 0) return nRuleId;
             foreach (System.Data.DataRow drTmp in drRows)
             {
                 drNew = DsRuleCond.Tables[0].NewRow();
@@ -1252,7 +1255,7 @@ namespace Melradex.DataModel.Rules
             System.Data.DataRow[] drRows;
 
 
-            drRows = DsRuleData.Tables[0].Select("rule_name = '" + sName.Trim() + "'");
+            drRows = DsRuleData.Tables[0].Select("rule_name = '" + sName.Trim().Replace("'", "''") + "'");
             if (bNew == true)
             {
                 if (drRows.Length > 0) return false;
@@ -1296,7 +1299,7 @@ namespace Melradex.DataModel.Rules
             while (lFlag >= 0)
             {
                 sNewName = sPrefix + sName;
-                drRows = DsRuleData.Tables[0].Select("rule_name = '" + sNewName + "'");
+                drRows = DsRuleData.Tables[0].Select("rule_name = '" + sNewName.Replace("'", "''") + "'");
                 if (drRows.Length == 0) lFlag = -10;
                 lFlag++;
                 sPrefix = "Copy" + lFlag.ToString() + " of ";

@@ -332,6 +332,7 @@ namespace Melradex.DataModel.Rules
             string text3 = "";
             long num4 = 0L;
             DataSet dataSet = new DataSet();
+            long nCallerSourceItemID = nSourceItemID;
             try
             {
                 dataSet = this.RBase.GetRuleCondition;
@@ -339,10 +340,13 @@ namespace Melradex.DataModel.Rules
                 foreach (DataRow dataRow in ActualRules)
                 {
                     DataRow[] rCond;
+                    flag = false;
                     flag2 = false;
+                    num2 = 0L;
+                    num3 = 0L;
                     text = dataRow["rule_id"].ToString();
                     text2 = dataRow["rule_name"].ToString();
-                    nSourceItemID = 0L;
+                    nSourceItemID = nCallerSourceItemID;
                     if (nSourceItemID > 0L)
                     {
                         num2 = 1L;
@@ -440,6 +444,7 @@ namespace Melradex.DataModel.Rules
             }
             catch (Exception)
             {
+                result = -1L;
             }
             return result;
         }
@@ -449,7 +454,6 @@ namespace Melradex.DataModel.Rules
             {
                 long num = 0L;
                 long num2 = 0L;
-                long iBo = 0L;
                 string text = "";
                 long num3 = 0L;
                 long result = 0L;
@@ -486,7 +490,7 @@ namespace Melradex.DataModel.Rules
                     
                     if (num3 > 0L)
                     {
-                        this.AddRelation(iBo, num3, 0L);
+                        this.AddRelation(nSourceID, num3, 0L);
                     }
 
                     result = Convert.ToInt16(num3);
@@ -1221,7 +1225,7 @@ namespace Melradex.DataModel.Rules
                                                         attributeNameArray = attributeNameArray + text31 + "!";
                                                         text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
                                                         attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(text31, attributeFieldId)) + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn3(attributeFieldId), attributeFieldId)) + "!";
                                                     }
                                                     if (Global.BoInterface.PrimaryColumn2(attributeFieldId) != "" && Global.BoInterface.PrimaryColumn2(attributeFieldId).ToUpper() != "E_FAIL")
                                                     {
@@ -1229,7 +1233,7 @@ namespace Melradex.DataModel.Rules
                                                         attributeNameArray = attributeNameArray + text31 + "!";
                                                         text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
                                                         attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(text31, attributeFieldId)) + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn2(attributeFieldId), attributeFieldId)) + "!";
                                                     }
                                                     if (Global.BoInterface.PrimaryColumn1(attributeFieldId) != "" && Global.BoInterface.PrimaryColumn1(attributeFieldId).ToUpper() != "E_FAIL")
                                                     {
@@ -1237,7 +1241,7 @@ namespace Melradex.DataModel.Rules
                                                         attributeNameArray = attributeNameArray + text31 + "!";
                                                         text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
                                                         attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(text31, attributeFieldId)) + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn1(attributeFieldId), attributeFieldId)) + "!";
                                                     }
                                                     attributeValueArray = attributeValueArray.Substring(0, attributeValueArray.Length - 1);
                                                     attributeNameArray = attributeNameArray.Substring(0, attributeNameArray.Length - 1);
@@ -2534,7 +2538,7 @@ namespace Melradex.DataModel.Rules
             {
                 SPILogger.LogException("error in rule manager: GetSupportName", ex);
             }
-            return string.Empty;
+            return "-1";
         }
 
         private string GetSqlByDataType(string attributeDataType, string itemName, long itemAttributionId, string attributeName, string tableName, string value)
@@ -2614,7 +2618,7 @@ namespace Melradex.DataModel.Rules
         private bool IsNumber(string strTextEntry)
         {
             Regex nonDigit = new Regex("[^0-9]");
-            return !nonDigit.IsMatch(strTextEntry);
+            return strTextEntry != "" && !nonDigit.IsMatch(strTextEntry);
         }
 
         private string ToSqlLiteral(string value)
@@ -2743,7 +2747,7 @@ namespace Melradex.DataModel.Rules
             {
                 if (!sType1.Contains("string") && !(sType1 == "") && !sType2.Contains("string"))
                 {
-                    if (!(sType1 == "float") || !(sType2 == "float"))
+                    if (!(sType1 == "float"))
                     {
                         if (!(sType1 == "integer"))
                         {
