@@ -83,22 +83,22 @@ namespace Melradex.DataModel.Rules
         }
         public void AddRelation(long nItemNew, long IndexNew, long lRelationId)
         {
-            long num = 0L;
+            long nFree = 0L;
             for (long i = 0L; i < this.strRelation.Length; i++)
             {
                 if (this.strRelation[i].BoIndex == 0L)
                 {
-                    num = i;
+                    nFree = i;
                     break;
                 }
             }
-            if (num >= this.strRelation.Length)
+            if (nFree >= this.strRelation.Length)
             {
                 return;
             }
-            this.strRelation[num].nItemId = nItemNew;
-            this.strRelation[num].BoIndex = IndexNew;
-            this.strRelation[num].relationId = lRelationId;
+            this.strRelation[nFree].nItemId = nItemNew;
+            this.strRelation[nFree].BoIndex = IndexNew;
+            this.strRelation[nFree].relationId = lRelationId;
         }
         public void CreateRelation()
         {
@@ -145,12 +145,12 @@ namespace Melradex.DataModel.Rules
         }
         public void Tolerance(float iVar)
         {
-            this.iTolerance = (double)iVar;
+            this.iTolerance = iVar;
         }
 
         public long OpenRuleBase(ref string sError)
         {
-            long num = this.RBase.RetrieveRuleBase(ref sError);
+            long nResult = this.RBase.RetrieveRuleBase(ref sError);
             if (Environment.CurrentDirectory != null)
             {
                 this.sAppPath = Environment.CurrentDirectory;
@@ -159,18 +159,18 @@ namespace Melradex.DataModel.Rules
                     this.sAppPath = "";
                 }
             }
-            if (num < 0L)
+            if (nResult < 0L)
             {
-                return Convert.ToInt32(num);
+                return Convert.ToInt32(nResult);
             }
             this.DDService.GetDDItemList();
-            return Convert.ToInt32(num);
+            return Convert.ToInt32(nResult);
         }
 
         public string CheckGUIRule(string sItemName)
         {
             long itemIdbyName = 0L;
-            string text = "";
+            string sPropertyList = "";
             this.CreateRelation();
             itemIdbyName = this.DDService.GetItemIdbyName(sItemName);
             if (itemIdbyName < 1L)
@@ -186,13 +186,12 @@ namespace Melradex.DataModel.Rules
             }
             this.AddRelation(itemIdbyName, 1L, 0L);
             DataRow[] rows = this.RBase.GetRuleData.Tables[0].Select(sFilter);
-            long num = (long)rows.Length;
-            if (num == 0L)
+            if (rows.Length == 0)
             {
                 return "";
             }
-            this.ActualRuleList(rows, itemIdbyName, 0L, false, false, ref text);
-            return text;
+            this.ActualRuleList(rows, itemIdbyName, 0L, false, false, ref sPropertyList);
+            return sPropertyList;
         }
         public long CheckRule(long nRuleType, string sItemName, bool bPropertyChanged, long ItemIndex)
         {
@@ -212,89 +211,87 @@ namespace Melradex.DataModel.Rules
         //1 - normal  2-Low  3-high 4-out of ramge
         public long CheckRules(long nRuleType, long nTargetItemID, long nSourceItemID, bool bPropertyChanged, long ItemIndex)
         {
-            long num = 0L;
-            bool flag = false;
-            bool flag2 = false;
-            string text = "";
+            long nResult = 0L;
+            bool bSource = false;
+            bool bConsistency = false;
+            string sFilter = "";
 
-            string text2 = "";
+            string sPropertyList = "";
             this.RCode.Initialization();
             this.DDService.DsAttributeList.Clear();
             this.RuleBufferResult.GetBatchMode = this.bBatch;
             this.RuleBufferResult.GetBatchdefault = this.nBatchDefault;
             if (nSourceItemID > 0L)
             {
-                flag = true;
+                bSource = true;
             }
-            if (flag)
+            if (bSource)
             {
-                text = "Rule_Type = 0 and Enable_flg = 'Y' And (Item1_ID = " + nTargetItemID.ToString() + " or Item2_ID = " + nTargetItemID.ToString() + ") and (Item2_ID = " + nSourceItemID.ToString() + " or Item1_ID = " + nSourceItemID.ToString() + ")";
+                sFilter = "Rule_Type = 0 and Enable_flg = 'Y' And (Item1_ID = " + nTargetItemID.ToString() + " or Item2_ID = " + nTargetItemID.ToString() + ") and (Item2_ID = " + nSourceItemID.ToString() + " or Item1_ID = " + nSourceItemID.ToString() + ")";
             }
             else
             {
-                text = "Rule_Type = 0 and Enable_flg = 'Y' and  ((Item1_ID = " + nTargetItemID.ToString() + " ) or ( Item2_ID = " + nTargetItemID.ToString() + "))";
+                sFilter = "Rule_Type = 0 and Enable_flg = 'Y' and  ((Item1_ID = " + nTargetItemID.ToString() + " ) or ( Item2_ID = " + nTargetItemID.ToString() + "))";
             }
             if (this.bSystemRuleOnly)
             {
-                text += " and Rule_Level = 1";
+                sFilter += " and Rule_Level = 1";
 
             }
-            DataSet dataSet;
-            dataSet = this.RBase.GetEnabledRuleData;
+            DataSet dsEnabledRules = this.RBase.GetEnabledRuleData;
 
-            RuleAnalyze.strBoItemRelation strBoItemRelation = default(RuleAnalyze.strBoItemRelation);
-            DataRow[] array = dataSet.Tables[0].Select(text);
-            if (array.Length == 0 & flag)
+            RuleAnalyze.strBoItemRelation lastRelation = default(RuleAnalyze.strBoItemRelation);
+            DataRow[] rules = dsEnabledRules.Tables[0].Select(sFilter);
+            if (rules.Length == 0 & bSource)
             {
                 return 0L;
             }
             if (nRuleType == 3L)
             {
-                string filterExpression = "";
-                DataSet dataSet2 = new DataSet();
-                dataSet2 = this.RBase.GetRuleCondition;
+                string sRuleId = "";
+                DataSet dsRuleCond = this.RBase.GetRuleCondition;
 
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < rules.Length; i++)
                 {
-                    filterExpression = array[i]["rule_id"].ToString();
-                    if (dataSet2.Tables[0].Select("compare_oper = 16 and rule_id = " + filterExpression).Length == 0)
+                    sRuleId = rules[i]["rule_id"].ToString();
+                    if (dsRuleCond.Tables[0].Select("compare_oper = " + (int)CodeList.eCompareConstants.Compare_ExCalculation + " and rule_id = " + sRuleId).Length == 0)
                     {
-                        text = text + " and rule_id <> " + filterExpression;
+                        sFilter = sFilter + " and rule_id <> " + sRuleId;
                     }
                 }
-                array = dataSet.Tables[0].Select(text);
-                if (array.Length == 0)
+                rules = dsEnabledRules.Tables[0].Select(sFilter);
+                if (rules.Length == 0)
                 {
                     return 0L;
                 }
             }
             if (nRuleType == 0L || nRuleType == 3L)
             {
-                flag2 = true;
+                bConsistency = true;
                 nRuleType = 0L;
             }
-            else if (!flag2)
+            else if (!bConsistency)
             {
                 bPropertyChanged = true;
             }
             this.AddRelation(nTargetItemID, ItemIndex, 0L);
-            num = this.ActualRuleList(array, nTargetItemID, nSourceItemID, bPropertyChanged, flag2, ref text2);
-            if (num >= 0L)
+            nResult = this.ActualRuleList(rules, nTargetItemID, nSourceItemID, bPropertyChanged, bConsistency, ref sPropertyList);
+            if (nResult >= 0L)
             {
                 try
                 {
-                    strBoItemRelation.BoIndex = 0L;
-                    strBoItemRelation.nItemId = 0L;
+                    lastRelation.BoIndex = 0L;
+                    lastRelation.nItemId = 0L;
                     for (long index = 0L; index < this.strRelation.Length; index += 1L)
                     {
                         if (this.strRelation[index].bCommit)
                         {
                             this.strRelation[index].bCommit = false;
-                            if (strBoItemRelation.BoIndex > 0L && index > 0L)
+                            if (lastRelation.BoIndex > 0L && index > 0L)
                             {
-                                strBoItemRelation = this.strRelation[index - 1L];
+                                lastRelation = this.strRelation[index - 1L];
                             }
-                            else if (!this.strRelation[index].bCommit && strBoItemRelation.nItemId == this.strRelation[index].nItemId && strBoItemRelation.BoIndex == this.strRelation[index].BoIndex)
+                            else if (!this.strRelation[index].bCommit && lastRelation.nItemId == this.strRelation[index].nItemId && lastRelation.BoIndex == this.strRelation[index].BoIndex)
                             {
                                 continue;
                             }
@@ -306,51 +303,51 @@ namespace Melradex.DataModel.Rules
                             }
                             if (this.strRelation == null)
                             {
-                                return num;
+                                return nResult;
                             }
                         }
-                        strBoItemRelation = this.strRelation[index];
+                        lastRelation = this.strRelation[index];
                     }
                 }
                 catch
                 {
-                    num = -1L;
+                    nResult = -1L;
                 }
             }
-            return num;
+            return nResult;
         }
         public long ActualRuleList(DataRow[] ActualRules, long nTargetItemID, long nSourceItemID, bool bPropertyChanged, bool bRuleTypeConsistency, ref string SList)
         {
-            bool flag = false;
-            long num = 0L;
+            bool bRelationFound = false;
+            long nResult = 0L;
             long result = 0L;
-            string text = "";
-            string text2 = "";
-            bool flag2 = false;
-            long num2 = 0L;
-            long num3 = 0L;
-            string text3 = "";
-            long num4 = 0L;
-            DataSet dataSet = new DataSet();
+            string sRuleId = "";
+            string sRuleName = "";
+            bool bFilterPassed = false;
+            long nItemCount = 0L;
+            long nStartIndex = 0L;
+            string sItemType = "";
+            long nRelationId = 0L;
+            DataSet dsRuleCond = new DataSet();
             long nCallerSourceItemID = nSourceItemID;
             try
             {
-                dataSet = this.RBase.GetRuleCondition;
+                dsRuleCond = this.RBase.GetRuleCondition;
 
                 foreach (DataRow dataRow in ActualRules)
                 {
                     DataRow[] rCond;
-                    flag = false;
-                    flag2 = false;
-                    num2 = 0L;
-                    num3 = 0L;
-                    text = dataRow["rule_id"].ToString();
-                    text2 = dataRow["rule_name"].ToString();
+                    bRelationFound = false;
+                    bFilterPassed = false;
+                    nItemCount = 0L;
+                    nStartIndex = 0L;
+                    sRuleId = dataRow["rule_id"].ToString();
+                    sRuleName = dataRow["rule_name"].ToString();
                     nSourceItemID = nCallerSourceItemID;
                     if (nSourceItemID > 0L)
                     {
-                        num2 = 1L;
-                        num3 = 2L;
+                        nItemCount = 1L;
+                        nStartIndex = 2L;
                         this.AddRelation(nSourceItemID, 2L, 0L);
                     }
 
@@ -358,45 +355,43 @@ namespace Melradex.DataModel.Rules
                     {
                         try
                         {
-                            num4 = Convert.ToInt32(dataRow["relation_id"]);
-                            if (num4 > 0L)
+                            nRelationId = Convert.ToInt32(dataRow["relation_id"]);
+                            if (nRelationId > 0L)
                             {
                                 for (int z1 = 0; z1 < this.strRelation.Length; z1 += 1)
                                 {
-                                    if ((long)this.strRelation[z1].relationId == num4)
+                                    if (this.strRelation[z1].relationId == nRelationId)
                                     {
                                         nSourceItemID = this.strRelation[z1].nItemId;
-                                        num3 = (long)this.strRelation[z1].BoIndex;
-                                        flag = true;
-                                        num2 = 0L;
+                                        nStartIndex = this.strRelation[z1].BoIndex;
+                                        bRelationFound = true;
+                                        nItemCount = 0L;
                                         for (int i = z1; i < this.strRelation.Length; i++)
                                         {
-                                            if (strRelation[i].relationId != num4)
+                                            if (strRelation[i].relationId != nRelationId)
                                                 break;
-                                            num2++;
+                                            nItemCount++;
                                         }
                                         break;
                                     }
                                 }
-                                if (!flag && this.strRelation.Length >= 0)
+                                if (!bRelationFound && this.strRelation.Length >= 0)
                                 {
-                                   Global.BoInterface.ReteriveRelatedItems(num4, ref num3, ref num2, this.strRelation[0].BoIndex);
-                                    if (num3 <= 0L)
+                                   Global.BoInterface.ReteriveRelatedItems(nRelationId, ref nStartIndex, ref nItemCount, this.strRelation[0].BoIndex);
+                                    if (nStartIndex <= 0L)
                                     {
                                         continue;
                                     }
-                                    long num5 = 0L;
-                                    text3 = Global.BoInterface.ItemType(num3);
-                                    nSourceItemID = this.DDService.GetItemIdbyName(text3);
+                                    sItemType = Global.BoInterface.ItemType(nStartIndex);
+                                    nSourceItemID = this.DDService.GetItemIdbyName(sItemType);
                                     if (nSourceItemID == nTargetItemID)
                                     {
                                         nSourceItemID = nSourceItemID * -1L;
                                     }
-                                    for (long num6 = num3; num6 <= num2 + num3 - 1L; num6 += 1L)
+                                    for (long nBoIndex = nStartIndex; nBoIndex <= nItemCount + nStartIndex - 1L; nBoIndex += 1L)
                                     {
-                                        this.AddRelation(nSourceItemID, num6, num4);
+                                        this.AddRelation(nSourceItemID, nBoIndex, nRelationId);
                                     }
-                                    num2 -= num5;
                                 }
                             }
                         }
@@ -404,38 +399,38 @@ namespace Melradex.DataModel.Rules
                         {
                         }
                     }
-                    if (num2 == 0L)
+                    if (nItemCount == 0L)
                     {
-                        num2 = 1L;
+                        nItemCount = 1L;
                     }
-                    this.nSourceIndexBoCurrent = num3-1;
-                    for (long num7 = 1L; num7 <= num2; num7 += 1L)
+                    this.nSourceIndexBoCurrent = nStartIndex-1;
+                    for (long nBo = 1L; nBo <= nItemCount; nBo += 1L)
                     {
                         this.nSourceIndexBoCurrent+=1;
-                        rCond = dataSet.Tables[0].Select("condition_type = 'F' and rule_id = " + text);
-                        flag2 = false;
+                        rCond = dsRuleCond.Tables[0].Select("condition_type = 'F' and rule_id = " + sRuleId);
+                        bFilterPassed = false;
                         if (rCond.Length == 0)
                         {
-                            flag2 = true;
+                            bFilterPassed = true;
                         }
-                        else if (this.CheckFilter(rCond, Convert.ToInt16(num4), ref bPropertyChanged))
+                        else if (this.CheckFilter(rCond, Convert.ToInt16(nRelationId), ref bPropertyChanged))
                         {
-                            flag2 = true;
+                            bFilterPassed = true;
                         }
-                        if (flag2)
+                        if (bFilterPassed)
                         {
-                            rCond = dataSet.Tables[0].Select("condition_type = 'C' and rule_id = " + text);
+                            rCond = dsRuleCond.Tables[0].Select("condition_type = 'C' and rule_id = " + sRuleId);
                             if (rCond.Length != 0)
                             {
 
-                                num = this.CheckConsistency(Convert.ToInt32(text), text2, rCond, bPropertyChanged, bRuleTypeConsistency, ref SList);
-                                if (result < num)
+                                nResult = this.CheckConsistency(Convert.ToInt32(sRuleId), sRuleName, rCond, bPropertyChanged, bRuleTypeConsistency, ref SList);
+                                if (result < nResult)
                                 {
-                                    result = num;
+                                    result = nResult;
                                 }
-                                if (num > 2L)
+                                if (nResult > (long)CodeList.eConsistencyStatus.Status_Warning_High)
                                 {
-                                    return num;
+                                    return nResult;
                                 }
                             }
                         }
@@ -452,23 +447,23 @@ namespace Melradex.DataModel.Rules
         {
             try
             {
-                long num = 0L;
-                long num2 = 0L;
-                string text = "";
-                long num3 = 0L;
+                long nItem1ID = 0L;
+                long nItem2ID = 0L;
+                string sItemName = "";
+                long nBoIndex = 0L;
                 long result = 0L;
-                num = Convert.ToInt32(row["item1_id"].ToString());
+                nItem1ID = Convert.ToInt32(row["item1_id"].ToString());
                
-                num2 = Convert.ToInt32(row["item2_id"].ToString());
+                nItem2ID = Convert.ToInt32(row["item2_id"].ToString());
                 if (nSourceID == 0L)
                 {
-                    if (nTargetID == num)
+                    if (nTargetID == nItem1ID)
                     {
-                        nSourceID = num2;
+                        nSourceID = nItem2ID;
                     }
                     else
                     {
-                        nSourceID = num;
+                        nSourceID = nItem1ID;
                     }
                 }
                 if (nSourceID < 1L && row["standalone_flg"].ToString() != "Y")
@@ -481,19 +476,19 @@ namespace Melradex.DataModel.Rules
                 }
                 if (nSourceID > 0L)
                 {
-                    text = this.DDService.GetItemName2(nSourceID);
-                    if (text == "")
+                    sItemName = this.DDService.GetItemName2(nSourceID);
+                    if (sItemName == "")
                     {
                         return -1L;
                     }
-                    num3 = Convert.ToInt16(Global.BoInterface.CreateBo(text));
+                    nBoIndex = Convert.ToInt16(Global.BoInterface.CreateBo(sItemName));
                     
-                    if (num3 > 0L)
+                    if (nBoIndex > 0L)
                     {
-                        this.AddRelation(nSourceID, num3, 0L);
+                        this.AddRelation(nSourceID, nBoIndex, 0L);
                     }
 
-                    result = Convert.ToInt16(num3);
+                    result = Convert.ToInt16(nBoIndex);
                 }
                 return result;
             }
@@ -504,22 +499,22 @@ namespace Melradex.DataModel.Rules
         }
         public bool ReadConsistencyRow(DataRow Row, ref string sValue1, ref string sValue2, ref string sOperator, ref string sLogical, ref string sStatus, ref string sCopy, ref bool bValue2, ref string sDesc, ref bool bModified1, ref bool bModified2, ref string sAttribute1, ref string sAttribute2, ref long indexBo1, ref long indexBo2, ref string sOperand1, ref string sOperand2, ref string sFunc1, ref string sFunc2, ref long nStart1, ref long nLen1, ref long nStart2, ref long nLen2, ref long nAttribute1ID, ref long nAttribute2ID)
         {
-            string str = "";
-            string text = "";
-            string text2 = "";
-            long num = 0L;
-            long num2 = 0L;
-            long num3 = 0L;
-            long num4 = 0L;
-            long num5 = 0L;
+            string sPropertyValue = "";
+            string sFunc1Desc = "";
+            string sFunc2Desc = "";
+            long nItem1ID = 0L;
+            long nItem2ID = 0L;
+            long nLogicalOper = 0L;
+            long nCopyOper = 0L;
+            long nCode = 0L;
 
-            string text3 = "";
-            string text4 = "";
-            bool flag = false;
-            bool flag2 = false;
-            long num6 = 0L;
-            string text5 = "";
-            string text6 = "";
+            string sTag1 = "";
+            string sTag2 = "";
+            bool bPropertyValue = false;
+            bool bRefData = false;
+            long nBoIndex = 0L;
+            string sDisplayValue = "";
+            string sRefText = "";
             try
             {
                 sFunc1 = "";
@@ -528,74 +523,74 @@ namespace Melradex.DataModel.Rules
                 nLen1 = 0L;
                 nStart2 = 0L;
                 nLen2 = 0L;
-                num4 = Convert.ToInt32(Row["copy_oper"]);
-                sCopy = this.RCode.CopyOperString(num4);
-                num = Convert.ToInt32(Row["item1_id"]);
+                nCopyOper = Convert.ToInt32(Row["copy_oper"]);
+                sCopy = this.RCode.CopyOperString(nCopyOper);
+                nItem1ID = Convert.ToInt32(Row["item1_id"]);
                 nAttribute1ID = Convert.ToInt32(Row["attribute1_id"]);
                 nStart1 = Convert.ToInt32(Row["start1"]);
                 nLen1 = Convert.ToInt32(Row["len1"]);
                 sFunc1 = Row["func1"].ToString().Trim();
-                num2 = Convert.ToInt32(Row["item2_id"]);
+                nItem2ID = Convert.ToInt32(Row["item2_id"]);
                 nAttribute2ID = Convert.ToInt32(Row["attribute2_id"]);
                 sFunc2 = Row["func2"].ToString().Trim();
 
                 nStart2 = Convert.ToInt32(Row["start2"]);
                 nLen2 = Convert.ToInt32(Row["len2"]);
-                num3 = Convert.ToInt32(Row["logical_oper"].ToString());
-                if (num3 > 0L)
+                nLogicalOper = Convert.ToInt32(Row["logical_oper"].ToString());
+                if (nLogicalOper > 0L)
                 {
-                    sLogical = this.RCode.LogicalOperString(num3);
+                    sLogical = this.RCode.LogicalOperString(nLogicalOper);
                 }
-                str = Row["property_value"].ToString().Trim();
-                num5 = Convert.ToInt32(Row["compare_oper"]);
-                sOperator = this.RCode.CompareOperString(num5);
+                sPropertyValue = Row["property_value"].ToString().Trim();
+                nCode = Convert.ToInt32(Row["compare_oper"]);
+                sOperator = this.RCode.CompareOperString(nCode);
 
-                num5 = Convert.ToInt32(Row["rule_status"]);
-                sStatus = this.RCode.StatusString(num5);
-                if (num4 == 0L || (nAttribute2ID > 0L && nAttribute1ID != nAttribute2ID))
+                nCode = Convert.ToInt32(Row["rule_status"]);
+                sStatus = this.RCode.StatusString(nCode);
+                if (nCopyOper == 0L || (nAttribute2ID > 0L && nAttribute1ID != nAttribute2ID))
                 {
-                    flag2 = true;
+                    bRefData = true;
                 }
-                if (num == 0L)
+                if (nItem1ID == 0L)
                 {
                     return false;
                 }
-                if (GetItemdata(num, nAttribute1ID, sFunc1, nStart1, nLen1, ref sValue1, ref bModified1, ref sAttribute1, ref indexBo1, flag2) != 0L)
+                if (GetItemdata(nItem1ID, nAttribute1ID, sFunc1, nStart1, nLen1, ref sValue1, ref bModified1, ref sAttribute1, ref indexBo1, bRefData) != 0L)
                 {
                     return false;
                 }                sValue1 = sValue1.Trim();
-                if (num2 != 0L && nAttribute2ID > 0L)
+                if (nItem2ID != 0L && nAttribute2ID > 0L)
                 {
-                    if (GetItemdata(num2, nAttribute2ID, sFunc2, nStart2, nLen2, ref sValue2, ref bModified2, ref sAttribute2, ref indexBo2, flag2) != 0L)
+                    if (GetItemdata(nItem2ID, nAttribute2ID, sFunc2, nStart2, nLen2, ref sValue2, ref bModified2, ref sAttribute2, ref indexBo2, bRefData) != 0L)
                     {
                         return false;
                     }
                     sValue2 = sValue2.Trim();
                     bValue2 = true;
                 }
-                if (str.Trim() != "" && !bValue2)
+                if (sPropertyValue.Trim() != "" && !bValue2)
                 {
-                    sValue2 = str.Trim();
-                    if (flag2)
+                    sValue2 = sPropertyValue.Trim();
+                    if (bRefData)
                     {
-                        text6 = this.DDService.GetEnumText(nAttribute1ID, sValue2);
-                        if (text6 != "-1")
+                        sRefText = this.DDService.GetEnumText(nAttribute1ID, sValue2);
+                        if (sRefText != "-1")
                         {
-                            sValue2 = text6;
+                            sValue2 = sRefText;
                         }
                         else if (this.DDService.IsLookupAttributeID(Convert.ToInt32(nAttribute1ID)))
                         {
                             if (sOperator != this.RCode.m_Compare_Like && IsNumber(sValue2))
                             {
-                                text6 = GetSupportName(nAttribute1ID, sValue2);
+                                sRefText = GetSupportName(nAttribute1ID, sValue2);
                             }
                             else
                             {
-                                text6 = sValue2;
+                                sRefText = sValue2;
                             }
-                            if (text6 != "-1")
+                            if (sRefText != "-1")
                             {
-                                sValue2 = text6;
+                                sValue2 = sRefText;
                             }
                         }
                     }
@@ -604,92 +599,92 @@ namespace Melradex.DataModel.Rules
                         this.RunFormula(sFunc2, nStart2, nLen2, ref sValue2);
                     }
                     bValue2 = true;
-                    flag = true;
+                    bPropertyValue = true;
                 }
-                sOperand1 = this.DDService.GetItemName2(Convert.ToInt32(num));
-                if (num2 > 0L)
+                sOperand1 = this.DDService.GetItemName2(Convert.ToInt32(nItem1ID));
+                if (nItem2ID > 0L)
                 {
-                    sOperand2 = this.DDService.GetItemName2(Convert.ToInt32(num2));
+                    sOperand2 = this.DDService.GetItemName2(Convert.ToInt32(nItem2ID));
                 }
-                num6 = this.GetBoIndex(num);
-                if (num6 > 0L)
+                nBoIndex = this.GetBoIndex(nItem1ID);
+                if (nBoIndex > 0L)
                 {
-                    text3 = Global.BoInterface.ItemTagValue(num6);
+                    sTag1 = Global.BoInterface.ItemTagValue(nBoIndex);
                 }
-                if (text3 == null)
+                if (sTag1 == null)
                 {
-                    text3 = "";
+                    sTag1 = "";
                 }
-                if (num2 > 0L)
+                if (nItem2ID > 0L)
                 {
-                    num6 = this.GetBoIndex(num2);
-                    if (num6 > 0L)
+                    nBoIndex = this.GetBoIndex(nItem2ID);
+                    if (nBoIndex > 0L)
                     {
-                        text4 = Global.BoInterface.ItemTagValue(num6);
+                        sTag2 = Global.BoInterface.ItemTagValue(nBoIndex);
                     }
-                    if (text4 == null)
+                    if (sTag2 == null)
                     {
-                        text4 = "";
+                        sTag2 = "";
                     }
                 }
-                text5 = sValue1;
-                if (this.DDService.IsLookupAttribute(sAttribute1) && this.GetLookupData(nAttribute1ID, sFunc1, nStart1, nLen1, ref text5) == -1L)
+                sDisplayValue = sValue1;
+                if (this.DDService.IsLookupAttribute(sAttribute1) && this.GetLookupData(nAttribute1ID, sFunc1, nStart1, nLen1, ref sDisplayValue) == -1L)
                 {
-                    text5 = sValue1;
+                    sDisplayValue = sValue1;
                 }
                 if (sFunc1 == "")
                 {
-                    sDesc = sOperand1 + "(" + text3.Trim() + ")." + sAttribute1 + "(" + text5 + ") " + sOperator + " ";
+                    sDesc = sOperand1 + "(" + sTag1.Trim() + ")." + sAttribute1 + "(" + sDisplayValue + ") " + sOperator + " ";
                 }
                 else
                 {
-                    text = "(" + sFunc1;
+                    sFunc1Desc = "(" + sFunc1;
                     if (nStart1 > 0L)
                     {
-                        text = text + " " + nStart1.ToString();
+                        sFunc1Desc = sFunc1Desc + " " + nStart1.ToString();
                     }
                     if (nLen1 > 0L)
                     {
-                        text = text + "," + nLen1.ToString();
+                        sFunc1Desc = sFunc1Desc + "," + nLen1.ToString();
                     }
-                    text += ")";
-                    sDesc = sOperand1 + "(" + text3.Trim() + ")." + text + sAttribute1 + "(" + text5 + ") " + sOperator + " ";
+                    sFunc1Desc += ")";
+                    sDesc = sOperand1 + "(" + sTag1.Trim() + ")." + sFunc1Desc + sAttribute1 + "(" + sDisplayValue + ") " + sOperator + " ";
                 }
                 if (bValue2)
                 {
-                    if (flag)
+                    if (bPropertyValue)
                     {
-                        text5 = sValue2;
-                        if (this.DDService.IsLookupAttribute(sAttribute1) && this.GetLookupData(nAttribute1ID, sFunc2, nStart2, nLen2, ref text5) == -1L)
+                        sDisplayValue = sValue2;
+                        if (this.DDService.IsLookupAttribute(sAttribute1) && this.GetLookupData(nAttribute1ID, sFunc2, nStart2, nLen2, ref sDisplayValue) == -1L)
                         {
-                            text5 = sValue2;
+                            sDisplayValue = sValue2;
                         }
-                        sDesc += text5;
+                        sDesc += sDisplayValue;
                     }
                     else
                     {
-                        text5 = sValue2;
-                        if (this.DDService.IsLookupAttribute(sAttribute2) && this.GetLookupData(nAttribute2ID, sFunc2, nStart2, nLen2, ref text5) == -1L)
+                        sDisplayValue = sValue2;
+                        if (this.DDService.IsLookupAttribute(sAttribute2) && this.GetLookupData(nAttribute2ID, sFunc2, nStart2, nLen2, ref sDisplayValue) == -1L)
                         {
-                            text5 = sValue2;
+                            sDisplayValue = sValue2;
                         }
                         if (sFunc2 == "")
                         {
-                            sDesc = sDesc + sOperand2 + "(" + text4 + ")." + sAttribute2 + "(" + text5 + ")";
+                            sDesc = sDesc + sOperand2 + "(" + sTag2 + ")." + sAttribute2 + "(" + sDisplayValue + ")";
                         }
                         else
                         {
-                            text2 = "(" + sFunc2;
+                            sFunc2Desc = "(" + sFunc2;
                             if (nStart2 > 0L)
                             {
-                                text2 = text2 + " " + nStart2.ToString();
+                                sFunc2Desc = sFunc2Desc + " " + nStart2.ToString();
                             }
                             if (nLen2 > 0L)
                             {
-                                text2 = text2 + "," + nLen2.ToString();
+                                sFunc2Desc = sFunc2Desc + "," + nLen2.ToString();
                             }
-                            text2 += ")";
-                            sDesc = sDesc + sOperand2 + "(" + text4 + ")." + text2 + sAttribute2 + "(" + text5 + ")";
+                            sFunc2Desc += ")";
+                            sDesc = sDesc + sOperand2 + "(" + sTag2 + ")." + sFunc2Desc + sAttribute2 + "(" + sDisplayValue + ")";
                         }
                     }
                 }
@@ -706,22 +701,22 @@ namespace Melradex.DataModel.Rules
             long result = 0L;
             if (!string.IsNullOrEmpty(sFieldValue))
             {
-                string text = "";
+                string sSql = "";
                 DataSet dataSet = null;
-                text = "select count(" + sUniqueField + ") from " + sTable + " where " + sUniqueField + " = ";
+                sSql = "select count(" + sUniqueField + ") from " + sTable + " where " + sUniqueField + " = ";
                 if (sFieldType == "string")
                 {
-                    text = text + "'" + sFieldValue.Replace("'", "''") + "'";
+                    sSql = sSql + "'" + sFieldValue.Replace("'", "''") + "'";
                 }
                 else
                 {
-                    text += ToSqlLiteral(sFieldValue);
+                    sSql += ToSqlLiteral(sFieldValue);
                 }
                 if (sUniqueCond.Trim() != "")
                 {
-                    text += sUniqueCond;
+                    sSql += sUniqueCond;
                 }
-                dataSet = this.RBase.GetDataFromSql(text, ref sError);
+                dataSet = this.RBase.GetDataFromSql(sSql, ref sError);
                 if (dataSet == null || sError != "" || (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count < 1))
                 {
                     result = this.RCode.StatusEnum(sStatus);
@@ -751,44 +746,44 @@ namespace Melradex.DataModel.Rules
 
         public long CheckConsistency(long nRuleId, string sRuleName, DataRow[] rConsys, bool bPropertyChanged, bool bRuleTypeConsistency, ref string sPropertyList)
         {
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
-            string text = "";
-            string str = "";
-            string text2 = "";
-            string text3 = "";
-            string str2 = "";
-            string text4 = "";
-            string text5 = "";
-            string text6 = "";
-            long num = 0L;
-            string text7 = "";
-            string text9 = "";
-            string text8 = "";
-            string text10 = "";
-            string text11 = "";
-            string text12 = "";
-            string text13 = "";
-            long attributeFieldId = 0L;
-            long num2 = 0L;
-            bool flag4 = false;
-            bool flag5 = false;
-            bool flag6 = false;
-            bool flag7 = false;
-            bool flag8 = false;
-            bool flag9 = false;
-            string text14 = "";
-            string text15 = "";
-            string text16 = "";
-            string text17 = "";
-            string text18 = "";
-            string text19 = "";
-            string text20 = "";
-            string text21 = "";
-            string text22 = "";
-            string text23 = "";
-            string text24 = "";
+            bool bCalculationDone = false;
+            bool bValue2 = false;
+            bool bResult = false;
+            string sLogical = "";
+            string sCopy = "";
+            string sStatus = "";
+            string sCondValue = "";
+            string sOperator = "";
+            string sDesc = "";
+            string sValue1 = "";
+            string sValue2 = "";
+            long nResult = 0L;
+            string sType1 = "";
+            string sAttribute1 = "";
+            string sType2 = "";
+            string sAttribute2 = "";
+            string sUniqueStatus = "";
+            string sUniqueDesc = "";
+            string sCondType = "";
+            long indexBo1 = 0L;
+            long indexBo2 = 0L;
+            bool bModified1 = false;
+            bool bModified2 = false;
+            bool bCondAttributeModified = false;
+            bool bUniqueModified = false;
+            bool bCondModified = false;
+            bool bUniquePending = false;
+            string sUniqueType = "";
+            string sUniqueCond = "";
+            string sUniqueTable = "";
+            string sUniqueField = "";
+            string sUniqueValue = "";
+            string sOperand1 = "";
+            string sOperand2 = "";
+            string sCondAttribute = "";
+            string sFunc1 = "";
+            string sFunc2 = "";
+            string sError = "";
             long nStart1 = 0L;
             long nLen1 = 0L;
             long nStart2 = 0L;
@@ -796,458 +791,458 @@ namespace Melradex.DataModel.Rules
             long nAttribute1ID = 0L;
             long nAttribute2ID = 0L;
             long nCopyResult = 0L;
-            string text26 = "";
+            string sListValue = "";
             foreach (DataRow dataRow in rConsys)
             {
-                text5 = "";
-                text6 = "";
-                str2 = "";
-                text = "";
-                flag2 = false;
-                text4 = "";
-                text2 = "";
-                str = "";
-                flag4 = false;
-                flag5 = false;
-                text9 = "";
-                text10 = "";
-                attributeFieldId = 0L;
-                num2 = 0L;
-                text22 = "";
-                text23 = "";
+                sValue1 = "";
+                sValue2 = "";
+                sOperator = "";
+                sLogical = "";
+                bValue2 = false;
+                sDesc = "";
+                sStatus = "";
+                sCopy = "";
+                bModified1 = false;
+                bModified2 = false;
+                sAttribute1 = "";
+                sAttribute2 = "";
+                indexBo1 = 0L;
+                indexBo2 = 0L;
+                sFunc1 = "";
+                sFunc2 = "";
                 nStart1 = 0L;
                 nLen1 = 0L;
                 nStart2 = 0L;
                 nLen2 = 0L;
-                text7 = "";
-                text8 = "";
+                sType1 = "";
+                sType2 = "";
                 nAttribute1ID = 0L;
                 nAttribute2ID = 0L;
-                text26 = "-999";
-                flag3 = ReadConsistencyRow(dataRow, ref text5, ref text6, ref str2, ref text, ref text2, ref str, ref flag2, ref text4, ref flag4, ref flag5, ref text9, ref text10, ref attributeFieldId, ref num2, ref text19, ref text20, ref text22, ref text23, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
-                if (flag3)
+                sListValue = "-999";
+                bResult = ReadConsistencyRow(dataRow, ref sValue1, ref sValue2, ref sOperator, ref sLogical, ref sStatus, ref sCopy, ref bValue2, ref sDesc, ref bModified1, ref bModified2, ref sAttribute1, ref sAttribute2, ref indexBo1, ref indexBo2, ref sOperand1, ref sOperand2, ref sFunc1, ref sFunc2, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
+                if (bResult)
                 {
-                    if (text2 == this.RCode.m_Status_Error)
+                    if (sStatus == this.RCode.m_Status_Error)
                     {
                         bPropertyChanged = false;
                     }
-                    if (!(bPropertyChanged) || flag4 || flag5 || !(str2 != this.RCode.m_Compare_Uniqueness) || !(str2 != this.RCode.m_Compare_ExValidation) || !(str2 != this.RCode.m_Compare_ExCalculation))
+                    if (!(bPropertyChanged) || bModified1 || bModified2 || !(sOperator != this.RCode.m_Compare_Uniqueness) || !(sOperator != this.RCode.m_Compare_ExValidation) || !(sOperator != this.RCode.m_Compare_ExCalculation))
                     {
-                        if (text9.Substring(0, 1) == "@")
+                        if (sAttribute1.Substring(0, 1) == "@")
                         {
-                            text7 = "string";
+                            sType1 = "string";
                         }
                         else
                         {
-                            text7 = this.DDService.GetDataTypebyAttribute(text9);
+                            sType1 = this.DDService.GetDataTypebyAttribute(sAttribute1);
                         }
-                        if (text7 == "")
+                        if (sType1 == "")
                         {
-                            text7 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(text9, attributeFieldId));
+                            sType1 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute1, indexBo1));
                         }
 
-                        if (str2 == this.RCode.m_Compare_List)
+                        if (sOperator == this.RCode.m_Compare_List)
                         {
                             string sql = "";
                             string sText = "";
-                            string str9 = "";
-                            string text27 = "";
+                            string sClause = "";
+                            string sKeyColumn = "";
                             sql = this.DDService.GetReferenceSql(nAttribute2ID);
                             if (sql.ToLower().Contains("select name from udt_support"))
                             {
                                 int startIndex = 0;
-                                str9 = sql.ToLower();
-                                str9 = str9.Replace("select name from ", "");
-                                startIndex = str9.IndexOf(" where ");
-                                sText = str9.Substring(0, startIndex);
-                                text27 = str9.Substring(startIndex + 7);
-                                startIndex = text27.IndexOf("=");
-                                text27 = text27.Substring(0, startIndex).Trim();
-                                sql = "select " + text27 + " from " + sText + " where name = ?";
+                                sClause = sql.ToLower();
+                                sClause = sClause.Replace("select name from ", "");
+                                startIndex = sClause.IndexOf(" where ");
+                                sText = sClause.Substring(0, startIndex);
+                                sKeyColumn = sClause.Substring(startIndex + 7);
+                                startIndex = sKeyColumn.IndexOf("=");
+                                sKeyColumn = sKeyColumn.Substring(0, startIndex).Trim();
+                                sql = "select " + sKeyColumn + " from " + sText + " where name = ?";
                             }
                             else
                             {
                                 sql = sql.ToLower();
                                 sText = sql.Substring(7, sql.IndexOf(" from") - 7);
-                                text27 = sql.Substring(sql.IndexOf(" where ") + 7);
-                                if (text27.IndexOf("(") > 0 && text27.IndexOf(")") > 0)
+                                sKeyColumn = sql.Substring(sql.IndexOf(" where ") + 7);
+                                if (sKeyColumn.IndexOf("(") > 0 && sKeyColumn.IndexOf(")") > 0)
                                 {
-                                    if (text27.Contains("upper"))
+                                    if (sKeyColumn.Contains("upper"))
                                     {
-                                        text5 = text5.ToUpper();
+                                        sValue1 = sValue1.ToUpper();
                                     }
-                                    else if (text27.Contains("lower"))
+                                    else if (sKeyColumn.Contains("lower"))
                                     {
-                                        text5 = text5.ToLower();
+                                        sValue1 = sValue1.ToLower();
                                     }
-                                    text27 = text27.Substring(text27.IndexOf("(") + 1);
-                                    text27 = text27.Substring(0, text27.IndexOf(")"));
+                                    sKeyColumn = sKeyColumn.Substring(sKeyColumn.IndexOf("(") + 1);
+                                    sKeyColumn = sKeyColumn.Substring(0, sKeyColumn.IndexOf(")"));
                                 }
                                 else
                                 {
-                                    text27 = text27.Substring(0, text27.IndexOf("="));
+                                    sKeyColumn = sKeyColumn.Substring(0, sKeyColumn.IndexOf("="));
                                 }
-                                if (!sText.Contains("id") && text27.Contains("id"))
+                                if (!sText.Contains("id") && sKeyColumn.Contains("id"))
                                 {
                                     sql = sql.Replace(sText, sText + "*");
-                                    sql = sql.Replace(text27, sText);
-                                    sql = sql.Replace(sText + "*", text27);
+                                    sql = sql.Replace(sKeyColumn, sText);
+                                    sql = sql.Replace(sText + "*", sKeyColumn);
                                 }
                             }
                             if ((sql ?? "") != "")
                             {
-                                if (text5.Trim() == "")
+                                if (sValue1.Trim() == "")
                                 {
-                                    str9 = sql.Substring(sql.IndexOf(" where ") + 7);
-                                    sql = sql.Replace(str9, "rtrim(" + str9);
+                                    sClause = sql.Substring(sql.IndexOf(" where ") + 7);
+                                    sql = sql.Replace(sClause, "rtrim(" + sClause);
                                     sql = sql.Replace("=", ")=");
-                                    str9 = str9.Substring(0, str9.IndexOf("=") - 1);
-                                    if (str9.Contains("(") && str9.Contains(")"))
+                                    sClause = sClause.Substring(0, sClause.IndexOf("=") - 1);
+                                    if (sClause.Contains("(") && sClause.Contains(")"))
                                     {
-                                        str9 = str9.Substring(str9.IndexOf("(") + 1);
-                                        str9 = str9.Substring(0, str9.IndexOf(")"));
+                                        sClause = sClause.Substring(sClause.IndexOf("(") + 1);
+                                        sClause = sClause.Substring(0, sClause.IndexOf(")"));
                                     }
                                     if (SqlExecuter.Instance.ConnectionInfo.DBMS == DatabaseType.Postgres || SqlExecuter.Instance.ConnectionInfo.DBMS == DatabaseType.Oracle)
                                     {
-                                        sql = sql.Replace("= ?", " || 'A' = 'A' or " + str9 + " is null");
+                                        sql = sql.Replace("= ?", " || 'A' = 'A' or " + sClause + " is null");
                                     }
                                     else
                                     {
-                                        sql = sql.Replace("= ?", " + 'A' = 'A' or " + str9 + " is null");
+                                        sql = sql.Replace("= ?", " + 'A' = 'A' or " + sClause + " is null");
                                     }
                                 }
                                 else
                                 {
-                                    sql = sql.Replace("= ?", "= '" + text5.Replace("'", "''") + "'");
+                                    sql = sql.Replace("= ?", "= '" + sValue1.Replace("'", "''") + "'");
                                 }
-                                DataSet dsData = RBase.GetDataFromSql(sql, ref text24);
+                                DataSet dsData = RBase.GetDataFromSql(sql, ref sError);
                                 if (dsData.Tables.Count > 0 && dsData.Tables[0].Rows.Count > 0)
                                 {
-                                    text26 = dsData.Tables[0].Rows[0][0].ToString();
+                                    sListValue = dsData.Tables[0].Rows[0][0].ToString();
                                 }
 
                             }
 
-                            if (text26 == "-999")
+                            if (sListValue == "-999")
                             {
 
-                                num = this.RCode.StatusEnum(text2);
-                                if (num > 1L)
+                                nResult = this.RCode.StatusEnum(sStatus);
+                                if (nResult > (long)CodeList.eConsistencyStatus.Status_Warning_Low)
                                 {
-                                    this.WriteBufferRow(nRuleId, sRuleName, text4, num, text2, str2, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
-                                    if (num > 2L)
+                                    this.WriteBufferRow(nRuleId, sRuleName, sDesc, nResult, sStatus, sOperator, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
+                                    if (nResult > (long)CodeList.eConsistencyStatus.Status_Warning_High)
                                     {
-                                        return num;
+                                        return nResult;
                                     }
-                                   if (num == 2L)
+                                   if (nResult == (long)CodeList.eConsistencyStatus.Status_Warning_High)
                                    {
                                         continue;
                                     }
                                 }
                             }
                         }
-                        if (str2 == this.RCode.m_Compare_Uniqueness)
+                        if (sOperator == this.RCode.m_Compare_Uniqueness)
                         {
-                            if (!(text19 != text20))
+                            if (!(sOperand1 != sOperand2))
                             {
-                                if (flag9 && text17 != "")
+                                if (bUniquePending && sUniqueField != "")
                                 {
-                                    if (text17 != text9 || text16 != this.DDService.GetTableNameforItem(text19))
+                                    if (sUniqueField != sAttribute1 || sUniqueTable != this.DDService.GetTableNameforItem(sOperand1))
                                     {
-                                        flag9 = false;
-                                        if (flag7 | flag8)
+                                        bUniquePending = false;
+                                        if (bUniqueModified | bCondModified)
                                         {
-                                            text24 = "";
-                                            num = this.TestUniqueness(text16, text17, text18, text14, text15, text11, ref text24);
-                                            if (text24 != "")
+                                            sError = "";
+                                            nResult = this.TestUniqueness(sUniqueTable, sUniqueField, sUniqueValue, sUniqueType, sUniqueCond, sUniqueStatus, ref sError);
+                                            if (sError != "")
                                             {
-                                                text12 = text12 + " " + text24;
+                                                sUniqueDesc = sUniqueDesc + " " + sError;
                                             }
                                         }
                                         else
                                         {
-                                            num = 0L;
+                                            nResult = 0L;
                                         }
-                                        text15 = "";
-                                        text14 = "";
-                                        text17 = "";
-                                        text16 = "";
-                                        text18 = "";
-                                        flag8 = false;
-                                        flag7 = false;
-                                        if (num == 3L)
+                                        sUniqueCond = "";
+                                        sUniqueType = "";
+                                        sUniqueField = "";
+                                        sUniqueTable = "";
+                                        sUniqueValue = "";
+                                        bCondModified = false;
+                                        bUniqueModified = false;
+                                        if (nResult == (long)CodeList.eConsistencyStatus.Status_Error)
                                         {
 
-                                            this.WriteBufferRow(nRuleId, sRuleName, text12, num, text11, this.RCode.m_Compare_Uniqueness, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
-                                            return num;
+                                            this.WriteBufferRow(nRuleId, sRuleName, sUniqueDesc, nResult, sUniqueStatus, this.RCode.m_Compare_Uniqueness, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
+                                            return nResult;
                                         }
                                     }
                                 }
-                                flag9 = true;
-                                text16 = this.DDService.GetAttrDataByName(text19, text9, "BASETABLE", false);
-                                text11 = text2;
-                                text14 = text7;
-                                text17 = text9;
-                                text18 = text5;
-                                flag7 = flag4;
+                                bUniquePending = true;
+                                sUniqueTable = this.DDService.GetAttrDataByName(sOperand1, sAttribute1, "BASETABLE", false);
+                                sUniqueStatus = sStatus;
+                                sUniqueType = sType1;
+                                sUniqueField = sAttribute1;
+                                sUniqueValue = sValue1;
+                                bUniqueModified = bModified1;
 
-                                text17 = text9;
+                                sUniqueField = sAttribute1;
 
-                                if (GetLookupIDAttribute(ref text17))
+                                if (GetLookupIDAttribute(ref sUniqueField))
                                 {
-                                    text14 = Global.BoInterface.getFieldType(text17, attributeFieldId);
-                                    if (this.DDService.GetTypeName(text14) == "integer")
+                                    sUniqueType = Global.BoInterface.getFieldType(sUniqueField, indexBo1);
+                                    if (this.DDService.GetTypeName(sUniqueType) == "integer")
                                     {
-                                        text18 = Convert.ToString(Global.BoInterface.GetValueNumber(text17, attributeFieldId));
+                                        sUniqueValue = Convert.ToString(Global.BoInterface.GetValueNumber(sUniqueField, indexBo1));
                                     }
                                     else
                                     {
-                                        text18 = Global.BoInterface.GetValue(text17, attributeFieldId);
+                                        sUniqueValue = Global.BoInterface.GetValue(sUniqueField, indexBo1);
                                     }
-                                    flag7 = Global.BoInterface.IsModified(text17, attributeFieldId);
+                                    bUniqueModified = Global.BoInterface.IsModified(sUniqueField, indexBo1);
                                 }
 
-                                text12 = text4;
-                                if (!(flag8))
+                                sUniqueDesc = sDesc;
+                                if (!(bCondModified))
                                 {
-                                    flag8 = flag5;
+                                    bCondModified = bModified2;
                                 }
-                                if (text10.Trim() != "")
+                                if (sAttribute2.Trim() != "")
                                 {
-                                    if (text10.Substring(0, 1) == "@")
+                                    if (sAttribute2.Substring(0, 1) == "@")
                                     {
-                                        text8 = "string";
+                                        sType2 = "string";
                                     }
                                     else
                                     {
-                                        text8 = this.DDService.GetDataTypebyAttribute(text10);
+                                        sType2 = this.DDService.GetDataTypebyAttribute(sAttribute2);
                                     }
-                                    if (text8 == "")
+                                    if (sType2 == "")
                                     {
-                                        text8 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(text10, num2));
+                                        sType2 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute2, indexBo2));
                                     }
                                 }
-                                text13 = text8;
-                                text3 = text6;
-                                text21 = text10;
-                                if (!(text10 == "") && GetLookupIDAttribute(ref text21))
+                                sCondType = sType2;
+                                sCondValue = sValue2;
+                                sCondAttribute = sAttribute2;
+                                if (!(sAttribute2 == "") && GetLookupIDAttribute(ref sCondAttribute))
                                 {
-                                    text13 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(text21, num2));
-                                    if (this.DDService.GetTypeName(text13) == "integer")
+                                    sCondType = this.DDService.GetTypeName(Global.BoInterface.getFieldType(sCondAttribute, indexBo2));
+                                    if (this.DDService.GetTypeName(sCondType) == "integer")
                                     {
-                                        text3 = Convert.ToString(Global.BoInterface.GetValueNumber(text21, num2));
+                                        sCondValue = Convert.ToString(Global.BoInterface.GetValueNumber(sCondAttribute, indexBo2));
                                     }
                                     else
                                     {
-                                        text3 = Global.BoInterface.GetValue(text21, num2);
+                                        sCondValue = Global.BoInterface.GetValue(sCondAttribute, indexBo2);
                                     }
-                                    flag6 = Global.BoInterface.IsModified(text21, num2);
-                                    if (!(flag8))
+                                    bCondAttributeModified = Global.BoInterface.IsModified(sCondAttribute, indexBo2);
+                                    if (!(bCondModified))
                                     {
-                                        flag8 = flag6;
+                                        bCondModified = bCondAttributeModified;
                                     }
                                 }
-                                if (text13 == "string")
+                                if (sCondType == "string")
                                 {
-                                    text15 = text15 + " and " + text21 + " = '" + (text3 ?? "").Replace("'", "''") + "'";
+                                    sUniqueCond = sUniqueCond + " and " + sCondAttribute + " = '" + (sCondValue ?? "").Replace("'", "''") + "'";
                                 }
                                 else
                                 {
-                                    text15 = text15 + " and " + text21 + " = " + ToSqlLiteral(text3);
+                                    sUniqueCond = sUniqueCond + " and " + sCondAttribute + " = " + ToSqlLiteral(sCondValue);
                                 }
                             }
                         }
                         else
                         {
-                            if (str2 != this.RCode.m_Compare_Uniqueness & flag9)
+                            if (sOperator != this.RCode.m_Compare_Uniqueness & bUniquePending)
                             {
-                                flag9 = false;
-                                if (flag7 | flag8)
+                                bUniquePending = false;
+                                if (bUniqueModified | bCondModified)
                                 {
-                                    text24 = "";
-                                    num = this.TestUniqueness(text16, text17, text18, text14, text15, text11, ref text24);
-                                    if (text24 != "")
+                                    sError = "";
+                                    nResult = this.TestUniqueness(sUniqueTable, sUniqueField, sUniqueValue, sUniqueType, sUniqueCond, sUniqueStatus, ref sError);
+                                    if (sError != "")
                                     {
-                                        text12 = text12 + " " + text24;
+                                        sUniqueDesc = sUniqueDesc + " " + sError;
                                     }
                                 }
                                 else
                                 {
-                                    num = 0L;
+                                    nResult = 0L;
                                 }
-                                text15 = "";
-                                text14 = "";
-                                text17 = "";
-                                text16 = "";
-                                text18 = "";
-                                flag8 = false;
-                                flag7 = false;
-                                if (num == 3L)
+                                sUniqueCond = "";
+                                sUniqueType = "";
+                                sUniqueField = "";
+                                sUniqueTable = "";
+                                sUniqueValue = "";
+                                bCondModified = false;
+                                bUniqueModified = false;
+                                if (nResult == (long)CodeList.eConsistencyStatus.Status_Error)
                                 {
-                                    this.WriteBufferRow(nRuleId, sRuleName, text12, num, text11, this.RCode.m_Compare_Uniqueness, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
-                                    return num;
+                                    this.WriteBufferRow(nRuleId, sRuleName, sUniqueDesc, nResult, sUniqueStatus, this.RCode.m_Compare_Uniqueness, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
+                                    return nResult;
                                 }
                             }
                             try
                             {
-                                if (str2 == this.RCode.m_Compare_ExValidation || str2 == this.RCode.m_Compare_ExCalculation)
+                                if (sOperator == this.RCode.m_Compare_ExValidation || sOperator == this.RCode.m_Compare_ExCalculation)
                                 {
-                                    if (text6 != null)
+                                    if (sValue2 != null)
                                     {
                                         InvokeAssembly invokeAssembly = new InvokeAssembly();
-                                        string text28 = text6.Substring(0, text6.IndexOf("."));
-                                        string methodName = text6.Substring(text6.IndexOf(".") + 1);
+                                        string sAssemblyName = sValue2.Substring(0, sValue2.IndexOf("."));
+                                        string sClassName = sValue2.Substring(sValue2.IndexOf(".") + 1);
                                         string pluginArguments = "";
-                                        string serviceData = "";
+                                        string sItemType = "";
                                         string attributeNameArray = "";
                                         string attributeValueArray = "";
                                         string attributeModifiedArray = "";
-                                        string text29 = "";
-                                        string primaryValue = "";
-                                        string text30 = "";
+                                        string sPrimaryValue = "";
+                                        string sUnitId = "";
+                                        string sErrorDesc = "";
                                         string primaryAttributeName = "";
-                                        long num3 = 0L;
+                                        long nCalcAttributes = 0L;
                                         CalcReturnInfo calcReturnInfo;
                                         ParmInfo parmInfo = default(ParmInfo);
                                         if (this.sAppPath != "")
                                         {
                                             Environment.CurrentDirectory = this.sAppPath;
                                         }
-                                        if (invokeAssembly.GetPluginAssembly(text28) == null)
+                                        if (invokeAssembly.GetPluginAssembly(sAssemblyName) == null)
                                         {
-                                            invokeAssembly.FindPlugins(Environment.CurrentDirectory, text28);
+                                            invokeAssembly.FindPlugins(Environment.CurrentDirectory, sAssemblyName);
                                         }
                                         if (invokeAssembly.ErrorCode < 0 || invokeAssembly._Plugins.Count == 0)
                                         {
-                                            num = this.RCode.StatusEnum(text2);
-                                            if (num > 0L)
+                                            nResult = this.RCode.StatusEnum(sStatus);
+                                            if (nResult > 0L)
                                             {
-                                                if (num2 > 0L)
+                                                if (indexBo2 > 0L)
                                                 {
-                                                    flag2 = false;
+                                                    bValue2 = false;
                                                 }
                                                 else
                                                 {
-                                                    flag2 = true;
+                                                    bValue2 = true;
                                                 }
-                                                text30 = "Custom Assembly failed. Cannot find Plugin '" + text28 + "' in " + Environment.CurrentDirectory;
-                                                this.WriteBufferRow(nRuleId, sRuleName, text30, num, text2, str2, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
+                                                sErrorDesc = "Custom Assembly failed. Cannot find Plugin '" + sAssemblyName + "' in " + Environment.CurrentDirectory;
+                                                this.WriteBufferRow(nRuleId, sRuleName, sErrorDesc, nResult, sStatus, sOperator, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
                                             }
                                             invokeAssembly = null;
-                                            return num;
+                                            return nResult;
                                         }
                                         else
                                         {
                                             
-                                            primaryValue = Convert.ToString(Global.BoInterface.GetValueNumber("UNIT_ID", attributeFieldId));
-                                            serviceData = Global.BoInterface.ItemType(attributeFieldId);
-                                            if (primaryValue == null)
+                                            sUnitId = Convert.ToString(Global.BoInterface.GetValueNumber("UNIT_ID", indexBo1));
+                                            sItemType = Global.BoInterface.ItemType(indexBo1);
+                                            if (sUnitId == null)
                                             {
-                                                primaryValue = "0";
+                                                sUnitId = "0";
                                             }
-                                            primaryAttributeName = Global.BoInterface.PrimaryColumn3(attributeFieldId);
+                                            primaryAttributeName = Global.BoInterface.PrimaryColumn3(indexBo1);
                                             if (primaryAttributeName == "" || primaryAttributeName.ToUpper() == "E_FAIL")
                                             {
-                                                primaryAttributeName = Global.BoInterface.PrimaryColumn2(attributeFieldId);
+                                                primaryAttributeName = Global.BoInterface.PrimaryColumn2(indexBo1);
                                                 if (primaryAttributeName == "" || primaryAttributeName.ToUpper() == "E_FAIL")
                                                 {
-                                                    primaryAttributeName = Global.BoInterface.PrimaryColumn1(attributeFieldId);
+                                                    primaryAttributeName = Global.BoInterface.PrimaryColumn1(indexBo1);
                                                 }
                                             }
-                                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(primaryAttributeName, attributeFieldId)) == "integer")
+                                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(primaryAttributeName, indexBo1)) == "integer")
                                             {
-                                                text29 = Convert.ToString(Global.BoInterface.GetValueNumber(primaryAttributeName, attributeFieldId));
+                                                sPrimaryValue = Convert.ToString(Global.BoInterface.GetValueNumber(primaryAttributeName, indexBo1));
                                             }
                                             else
                                             {
-                                                text29 = Global.BoInterface.GetValue(primaryAttributeName, attributeFieldId);
+                                                sPrimaryValue = Global.BoInterface.GetValue(primaryAttributeName, indexBo1);
                                             }
 
-                                            pluginArguments = text9.ToUpper() + "!" + text5 + "!" + Convert.ToString(flag4) + "!" + serviceData + "!" + primaryAttributeName + "!" + text29 + "!" + primaryValue;
+                                            pluginArguments = sAttribute1.ToUpper() + "!" + sValue1 + "!" + Convert.ToString(bModified1) + "!" + sItemType + "!" + primaryAttributeName + "!" + sPrimaryValue + "!" + sUnitId;
                                             
-                                            if (str2 == this.RCode.m_Compare_ExValidation)
+                                            if (sOperator == this.RCode.m_Compare_ExValidation)
                                             {
-                                                invokeAssembly.InvokeAssemble(text28, methodName, CustomValidation, pluginArguments, parmInfo);
+                                                invokeAssembly.InvokeAssemble(sAssemblyName, sClassName, CustomValidation, pluginArguments, parmInfo);
 
                                                 if (invokeAssembly.ErrorCode < 0)
                                                 {
-                                                    text30 = "Custom Validation failed. " + invokeAssembly.ErrorText;
+                                                    sErrorDesc = "Custom Validation failed. " + invokeAssembly.ErrorText;
                                                 }
                                             }
-                                            else if (str2 == this.RCode.m_Compare_ExCalculation && !flag)
+                                            else if (sOperator == this.RCode.m_Compare_ExCalculation && !bCalculationDone)
                                             {
-                                                foreach (DataRow dataRow2 in rConsys)
+                                                foreach (DataRow drCalculation in rConsys)
                                                 {
-                                                    if (this.RCode.CompareOperString(Convert.ToInt32(dataRow2["compare_oper"])) == this.RCode.m_Compare_ExCalculation)
+                                                    if (this.RCode.CompareOperString(Convert.ToInt32(drCalculation["compare_oper"])) == this.RCode.m_Compare_ExCalculation)
                                                     {
-                                                        flag3 = this.ReadConsistencyRow(dataRow2, ref text5, ref text6, ref str2, ref text, ref text2, ref str, ref flag2, ref text4, ref flag4, ref flag5, ref text9, ref text10, ref attributeFieldId, ref num2, ref text19, ref text20, ref text22, ref text23, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
-                                                        if (flag3)
+                                                        bResult = this.ReadConsistencyRow(drCalculation, ref sValue1, ref sValue2, ref sOperator, ref sLogical, ref sStatus, ref sCopy, ref bValue2, ref sDesc, ref bModified1, ref bModified2, ref sAttribute1, ref sAttribute2, ref indexBo1, ref indexBo2, ref sOperand1, ref sOperand2, ref sFunc1, ref sFunc2, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
+                                                        if (bResult)
                                                         {
-                                                            attributeNameArray = attributeNameArray + text9 + "!";
-                                                            attributeValueArray = attributeValueArray + text5 + "!";
-                                                            attributeModifiedArray = attributeModifiedArray + Convert.ToString(flag4) + "!";
-                                                            num3 += 1L;
+                                                            attributeNameArray = attributeNameArray + sAttribute1 + "!";
+                                                            attributeValueArray = attributeValueArray + sValue1 + "!";
+                                                            attributeModifiedArray = attributeModifiedArray + Convert.ToString(bModified1) + "!";
+                                                            nCalcAttributes += 1L;
                                                         }
                                                     }
                                                 }
-                                                if (serviceData.ToLower() == "terminalstrip")
+                                                if (sItemType.ToLower() == "terminalstrip")
                                                 {
-                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("panel_id", attributeFieldId) + "!";
-                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("panel_id", attributeFieldId)) + "!";
-                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("rack_id", attributeFieldId) + "!";
-                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("rack_id", attributeFieldId)) + "!";
-                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("position", attributeFieldId) + "!";
-                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("position", attributeFieldId)) + "!";
-                                                    attributeValueArray += Global.BoInterface.GetValue("appar_id", attributeFieldId);
-                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("appar_id", attributeFieldId));
+                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("panel_id", indexBo1) + "!";
+                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("panel_id", indexBo1)) + "!";
+                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("rack_id", indexBo1) + "!";
+                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("rack_id", indexBo1)) + "!";
+                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("position", indexBo1) + "!";
+                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("position", indexBo1)) + "!";
+                                                    attributeValueArray += Global.BoInterface.GetValue("appar_id", indexBo1);
+                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("appar_id", indexBo1));
                                                     attributeNameArray += "PANEL_ID!RACK_ID!POSITION!APPAR_ID";
                                                 }
-                                                else if (serviceData.ToLower() == "document")
+                                                else if (sItemType.ToLower() == "document")
                                                 {
-                                                    attributeValueArray += Global.BoInterface.GetValue("DWG_STYLE_ID", attributeFieldId);
-                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("DWG_STYLE_ID", attributeFieldId));
+                                                    attributeValueArray += Global.BoInterface.GetValue("DWG_STYLE_ID", indexBo1);
+                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("DWG_STYLE_ID", indexBo1));
                                                     attributeNameArray += "DWG_STYLE_ID";
                                                 }
-                                                else if (serviceData.ToLower() == "instrument")
+                                                else if (sItemType.ToLower() == "instrument")
                                                 {
-                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("LOOP_ID", attributeFieldId) + "!";
-                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("LOOP_ID", attributeFieldId)) + "!";
-                                                    attributeValueArray += Global.BoInterface.GetValue("LINE_ID", attributeFieldId);
-                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("LINE_ID", attributeFieldId));
+                                                    attributeValueArray = attributeValueArray + Global.BoInterface.GetValue("LOOP_ID", indexBo1) + "!";
+                                                    attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified("LOOP_ID", indexBo1)) + "!";
+                                                    attributeValueArray += Global.BoInterface.GetValue("LINE_ID", indexBo1);
+                                                    attributeModifiedArray += Convert.ToString(Global.BoInterface.IsModified("LINE_ID", indexBo1));
                                                     attributeNameArray += "LOOP_ID!LINE_ID";
                                                 }
                                                 else
                                                 {
-                                                    string text31 = "";
-                                                    if (Global.BoInterface.PrimaryColumn3(attributeFieldId) != "" && Global.BoInterface.PrimaryColumn3(attributeFieldId).ToUpper() != "E_FAIL")
+                                                    string sPrimaryColumn = "";
+                                                    if (Global.BoInterface.PrimaryColumn3(indexBo1) != "" && Global.BoInterface.PrimaryColumn3(indexBo1).ToUpper() != "E_FAIL")
                                                     {
-                                                        text31 = Global.BoInterface.PrimaryColumn3(attributeFieldId);
-                                                        attributeNameArray = attributeNameArray + text31 + "!";
-                                                        text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
-                                                        attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn3(attributeFieldId), attributeFieldId)) + "!";
+                                                        sPrimaryColumn = Global.BoInterface.PrimaryColumn3(indexBo1);
+                                                        attributeNameArray = attributeNameArray + sPrimaryColumn + "!";
+                                                        sPrimaryColumn = Global.BoInterface.GetValue(sPrimaryColumn, indexBo1);
+                                                        attributeValueArray = attributeValueArray + sPrimaryColumn + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn3(indexBo1), indexBo1)) + "!";
                                                     }
-                                                    if (Global.BoInterface.PrimaryColumn2(attributeFieldId) != "" && Global.BoInterface.PrimaryColumn2(attributeFieldId).ToUpper() != "E_FAIL")
+                                                    if (Global.BoInterface.PrimaryColumn2(indexBo1) != "" && Global.BoInterface.PrimaryColumn2(indexBo1).ToUpper() != "E_FAIL")
                                                     {
-                                                        text31 = Global.BoInterface.PrimaryColumn2(attributeFieldId);
-                                                        attributeNameArray = attributeNameArray + text31 + "!";
-                                                        text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
-                                                        attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn2(attributeFieldId), attributeFieldId)) + "!";
+                                                        sPrimaryColumn = Global.BoInterface.PrimaryColumn2(indexBo1);
+                                                        attributeNameArray = attributeNameArray + sPrimaryColumn + "!";
+                                                        sPrimaryColumn = Global.BoInterface.GetValue(sPrimaryColumn, indexBo1);
+                                                        attributeValueArray = attributeValueArray + sPrimaryColumn + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn2(indexBo1), indexBo1)) + "!";
                                                     }
-                                                    if (Global.BoInterface.PrimaryColumn1(attributeFieldId) != "" && Global.BoInterface.PrimaryColumn1(attributeFieldId).ToUpper() != "E_FAIL")
+                                                    if (Global.BoInterface.PrimaryColumn1(indexBo1) != "" && Global.BoInterface.PrimaryColumn1(indexBo1).ToUpper() != "E_FAIL")
                                                     {
-                                                        text31 = Global.BoInterface.PrimaryColumn1(attributeFieldId);
-                                                        attributeNameArray = attributeNameArray + text31 + "!";
-                                                        text31 = Global.BoInterface.GetValue(text31, attributeFieldId);
-                                                        attributeValueArray = attributeValueArray + text31 + "!";
-                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn1(attributeFieldId), attributeFieldId)) + "!";
+                                                        sPrimaryColumn = Global.BoInterface.PrimaryColumn1(indexBo1);
+                                                        attributeNameArray = attributeNameArray + sPrimaryColumn + "!";
+                                                        sPrimaryColumn = Global.BoInterface.GetValue(sPrimaryColumn, indexBo1);
+                                                        attributeValueArray = attributeValueArray + sPrimaryColumn + "!";
+                                                        attributeModifiedArray = attributeModifiedArray + Convert.ToString(Global.BoInterface.IsModified(Global.BoInterface.PrimaryColumn1(indexBo1), indexBo1)) + "!";
                                                     }
                                                     attributeValueArray = attributeValueArray.Substring(0, attributeValueArray.Length - 1);
                                                     attributeNameArray = attributeNameArray.Substring(0, attributeNameArray.Length - 1);
                                                     attributeModifiedArray = attributeModifiedArray.Substring(0, attributeModifiedArray.Length - 1);
                                                 }
-                                                parmInfo.ItemNew = Global.BoInterface.getIsNewItem(attributeFieldId);
+                                                parmInfo.ItemNew = Global.BoInterface.getIsNewItem(indexBo1);
                                                 parmInfo.AttrName = attributeNameArray.Split(new char[]
                                                         {
                                                             '!'
@@ -1260,12 +1255,12 @@ namespace Melradex.DataModel.Rules
 							{
 							    '!'
 							});
-                                                parmInfo.ItemType = serviceData;
-                                                parmInfo.LowerPBSID = Convert.ToInt32(primaryValue);
+                                                parmInfo.ItemType = sItemType;
+                                                parmInfo.LowerPBSID = Convert.ToInt32(sUnitId);
                                                 parmInfo.PrimaryAttr = primaryAttributeName;
-                                                parmInfo.PrimaryValue = text29;
+                                                parmInfo.PrimaryValue = sPrimaryValue;
 
-                                                calcReturnInfo = invokeAssembly.InvokeAssemble(text28, methodName, CustomCalculation, pluginArguments, parmInfo);
+                                                calcReturnInfo = invokeAssembly.InvokeAssemble(sAssemblyName, sClassName, CustomCalculation, pluginArguments, parmInfo);
 
                                                 if (calcReturnInfo.bRet && invokeAssembly.ErrorCode == 0 && calcReturnInfo.AttrName.Length == calcReturnInfo.AttrValue.Length)
                                                 {
@@ -1273,13 +1268,13 @@ namespace Melradex.DataModel.Rules
                                                     {
                                                         if (calcReturnInfo.AttrName[i].Length > 0 && calcReturnInfo.AttrName[i].ToUpper() != "PANEL_ID" && calcReturnInfo.AttrName[i].ToUpper() != "RACK_ID" && calcReturnInfo.AttrName[i].ToUpper() != "POSITION" && calcReturnInfo.AttrName[i].ToUpper() != "APPAR_ID")
                                                         {
-                                                            if (this.SetDataBo(attributeFieldId, calcReturnInfo.AttrName[i], calcReturnInfo.AttrValue[i], text22, nStart1, nLen1) < 0L)
+                                                            if (this.SetDataBo(indexBo1, calcReturnInfo.AttrName[i], calcReturnInfo.AttrValue[i], sFunc1, nStart1, nLen1) < 0L)
                                                             {
-                                                                this.LogSetValueError(attributeFieldId);
+                                                                this.LogSetValueError(indexBo1);
                                                             }
                                                             else
                                                             {
-                                                                this.SetBoCommitFlg(attributeFieldId);
+                                                                this.SetBoCommitFlg(indexBo1);
                                                             }
 
 
@@ -1288,26 +1283,26 @@ namespace Melradex.DataModel.Rules
                                                 }
                                                 else if (invokeAssembly.ErrorCode != 0)
                                                 {
-                                                    text30 = "Custom Calculation failed. " + invokeAssembly.ErrorText;
+                                                    sErrorDesc = "Custom Calculation failed. " + invokeAssembly.ErrorText;
                                                 }
-                                                flag = true;
+                                                bCalculationDone = true;
                                             }
 
                                         }
                                         if (invokeAssembly.ErrorCode < 0)
                                         {
-                                            num = this.RCode.StatusEnum(text2);
-                                            if (num > 0L)
+                                            nResult = this.RCode.StatusEnum(sStatus);
+                                            if (nResult > 0L)
                                             {
-                                                if (num2 > 0L)
+                                                if (indexBo2 > 0L)
                                                 {
-                                                    flag2 = false;
+                                                    bValue2 = false;
                                                 }
                                                 else
                                                 {
-                                                    flag2 = true;
+                                                    bValue2 = true;
                                                 }
-                                                this.WriteBufferRow(nRuleId, sRuleName, text30, num, text2, str2, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
+                                                this.WriteBufferRow(nRuleId, sRuleName, sErrorDesc, nResult, sStatus, sOperator, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
                                             }
                                             invokeAssembly = null;
                                             continue;
@@ -1320,63 +1315,63 @@ namespace Melradex.DataModel.Rules
                                 Global.Writelog("InvokeAssembly runtime error", 0L);
                                 Global.Writelog(ex.Message, 9L);
                             }
-                            if (text10 != "")
+                            if (sAttribute2 != "")
                             {
-                                if (text10.Substring(0, 1) == "@")
+                                if (sAttribute2.Substring(0, 1) == "@")
                                 {
-                                    text8 = "string";
+                                    sType2 = "string";
                                 }
                                 else
                                 {
-                                    text8 = this.DDService.GetDataTypebyAttribute(text10);
-                                    if (text8 == "")
+                                    sType2 = this.DDService.GetDataTypebyAttribute(sAttribute2);
+                                    if (sType2 == "")
                                     {
-                                        text8 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(text10, num2));
+                                        sType2 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute2, indexBo2));
                                     }
                                 }
                             }
-                            if (str != "" && str != this.RCode.m_Copy_None)
+                            if (sCopy != "" && sCopy != this.RCode.m_Copy_None)
                             {
-                                if (num2 > 0L)
+                                if (indexBo2 > 0L)
                                 {
-                                    flag2 = false;
+                                    bValue2 = false;
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    bValue2 = true;
                                 }
-                                if (!(str2 != this.RCode.m_Compare_List) || !(this.TestEqual(text5, text6, text7, text8)))
+                                if (!(sOperator != this.RCode.m_Compare_List) || !(this.TestEqual(sValue1, sValue2, sType1, sType2)))
                                 {
-                                    if (str2 == this.RCode.m_Compare_List)
+                                    if (sOperator == this.RCode.m_Compare_List)
                                     {
-                                        nCopyResult = this.CopyData(str, attributeFieldId, text10, text5, flag4, num2, text10, text26, true, flag2, bPropertyChanged, "", 0L, 0L, text23, nStart2, nLen2, text2, str2, text8, text8, nAttribute2ID, nAttribute2ID);
+                                        nCopyResult = this.CopyData(sCopy, indexBo1, sAttribute2, sValue1, bModified1, indexBo2, sAttribute2, sListValue, true, bValue2, bPropertyChanged, "", 0L, 0L, sFunc2, nStart2, nLen2, sStatus, sOperator, sType2, sType2, nAttribute2ID, nAttribute2ID);
                                     }
                                     else
                                     {
-                                        nCopyResult = this.CopyData(str, attributeFieldId, text9, text5, flag4, num2, text10, text6, flag5, flag2, bPropertyChanged, text22, nStart1, nLen1, text23, nStart2, nLen2, text2, str2, text7, text8, nAttribute1ID, nAttribute2ID);
+                                        nCopyResult = this.CopyData(sCopy, indexBo1, sAttribute1, sValue1, bModified1, indexBo2, sAttribute2, sValue2, bModified2, bValue2, bPropertyChanged, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2, sStatus, sOperator, sType1, sType2, nAttribute1ID, nAttribute2ID);
                                     }
                                     if (nCopyResult != 0L)
                                     {
-                                        flag3 = this.CompareValues(text5, text6, str2, text7, text8, attributeFieldId, num2, flag2, text9, text10, true, nAttribute1ID, nAttribute2ID);
-                                        if (!(flag3))
+                                        bResult = this.CompareValues(sValue1, sValue2, sOperator, sType1, sType2, indexBo1, indexBo2, bValue2, sAttribute1, sAttribute2, true, nAttribute1ID, nAttribute2ID);
+                                        if (!(bResult))
                                         {
-                                            num = this.RCode.StatusEnum(text2);
-                                            if (num > 0L)
+                                            nResult = this.RCode.StatusEnum(sStatus);
+                                            if (nResult > 0L)
                                             {
-                                                if (num2 > 0L)
+                                                if (indexBo2 > 0L)
                                                 {
-                                                    flag2 = false;
+                                                    bValue2 = false;
                                                 }
                                                 else
                                                 {
-                                                    flag2 = true;
+                                                    bValue2 = true;
                                                 }
 
-                                                this.WriteBufferRow(nRuleId, sRuleName, text4, num, text2, str2, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
+                                                this.WriteBufferRow(nRuleId, sRuleName, sDesc, nResult, sStatus, sOperator, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
                                             }
-                                            if (num > 2L)
+                                            if (nResult > (long)CodeList.eConsistencyStatus.Status_Warning_High)
                                             {
-                                                return num;
+                                                return nResult;
                                             }
                                         }
                                     }
@@ -1386,70 +1381,70 @@ namespace Melradex.DataModel.Rules
                             {
                                 if (bRuleTypeConsistency)
                                 {
-                                    if (str2 == this.RCode.m_Compare_List)
+                                    if (sOperator == this.RCode.m_Compare_List)
                                     {
-                                        flag3 = text26 != "-999";
+                                        bResult = sListValue != "-999";
                                     }
                                     else
                                     {
-                                        bool flag10 = this.RCode.StatusEnum(text2) == 3L || flag4 || flag5;
-                                        if (flag10)
+                                        bool bCheckValues = this.RCode.StatusEnum(sStatus) == (long)CodeList.eConsistencyStatus.Status_Error || bModified1 || bModified2;
+                                        if (bCheckValues)
                                         {
-                                            flag3 = this.CompareValues(text5, text6, str2, text7, text8, attributeFieldId, num2, flag2, text9, text10, true, nAttribute1ID, nAttribute2ID);
+                                            bResult = this.CompareValues(sValue1, sValue2, sOperator, sType1, sType2, indexBo1, indexBo2, bValue2, sAttribute1, sAttribute2, true, nAttribute1ID, nAttribute2ID);
                                         }
                                         else
                                         {
-                                            flag3 = true;
+                                            bResult = true;
                                         }
                                     }
                                   }
                                 else
                                 {
-                                    flag3 = true;
+                                    bResult = true;
                                 }
 
 
-                                if (!flag3 & bRuleTypeConsistency)
+                                if (!bResult & bRuleTypeConsistency)
                                 {
-                                    num = this.RCode.StatusEnum(text2);
-                                    if (num > 0L)
+                                    nResult = this.RCode.StatusEnum(sStatus);
+                                    if (nResult > 0L)
                                     {
-                                        if (num2 > 0L)
+                                        if (indexBo2 > 0L)
                                         {
-                                            flag2 = false;
+                                            bValue2 = false;
                                         }
                                         else
                                         {
-                                            flag2 = true;
+                                            bValue2 = true;
                                         }
-                                        string str13 = "";
-                                        if (flag2)
+                                        string sPropertyValue = "";
+                                        if (bValue2)
                                         {
-                                            str13 = dataRow["property_value"].ToString().Trim();
+                                            sPropertyValue = dataRow["property_value"].ToString().Trim();
                                         }
-                                        this.GetReferenceID(flag2, attributeFieldId, num2, str13, ref text5, ref text6, ref text9, ref text10);
-                                        this.WriteBufferRow(nRuleId, sRuleName, text4, num, text2, str2, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
+                                        this.GetReferenceID(bValue2, indexBo1, indexBo2, sPropertyValue, ref sValue1, ref sValue2, ref sAttribute1, ref sAttribute2);
+                                        this.WriteBufferRow(nRuleId, sRuleName, sDesc, nResult, sStatus, sOperator, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
                                     }
-                                    if (num > 2L)
+                                    if (nResult > (long)CodeList.eConsistencyStatus.Status_Warning_High)
                                     {
-                                        return num;
+                                        return nResult;
                                     }
                                 }
-                                else if (flag3 && !bRuleTypeConsistency)
+                                else if (bResult && !bRuleTypeConsistency)
                                 {
                                     if (sPropertyList != "")
                                     {
                                         sPropertyList += ",";
                                     }
-                                    if (text9.Substring(0, 1) == "@")
+                                    if (sAttribute1.Substring(0, 1) == "@")
                                     {
-                                        sPropertyList += text9.Substring(1);
+                                        sPropertyList += sAttribute1.Substring(1);
                                     }
                                     else
                                     {
-                                        sPropertyList += text9;
+                                        sPropertyList += sAttribute1;
                                     }
-                                    num = 0L;
+                                    nResult = 0L;
                                 }
                             }
 
@@ -1458,29 +1453,29 @@ namespace Melradex.DataModel.Rules
                     }
                 }
             }
-            if (str2 == this.RCode.m_Compare_Uniqueness)
+            if (sOperator == this.RCode.m_Compare_Uniqueness)
             {
-                if (flag7 | flag8)
+                if (bUniqueModified | bCondModified)
                 {
-                    text24 = "";
-                    num = this.TestUniqueness(text16, text17, text5, text7, text15, text11, ref text24);
-                    if (text24 != "")
+                    sError = "";
+                    nResult = this.TestUniqueness(sUniqueTable, sUniqueField, sValue1, sType1, sUniqueCond, sUniqueStatus, ref sError);
+                    if (sError != "")
                     {
-                        text12 = text12 + " " + text24;
+                        sUniqueDesc = sUniqueDesc + " " + sError;
                     }
                 }
                 else
                 {
-                    num = 0L;
+                    nResult = 0L;
                 }
-                if (num >= 1L)
+                if (nResult >= (long)CodeList.eConsistencyStatus.Status_Warning_Low)
                 {
 
-                    this.WriteBufferRow(nRuleId, sRuleName, text12, num, text11, this.RCode.m_Compare_Uniqueness, flag2, text9, text10, attributeFieldId, num2, text5, text6, flag4, flag5, text22, nStart1, nLen1, text23, nStart2, nLen2);
-                    return num;
+                    this.WriteBufferRow(nRuleId, sRuleName, sUniqueDesc, nResult, sUniqueStatus, this.RCode.m_Compare_Uniqueness, bValue2, sAttribute1, sAttribute2, indexBo1, indexBo2, sValue1, sValue2, bModified1, bModified2, sFunc1, nStart1, nLen1, sFunc2, nStart2, nLen2);
+                    return nResult;
                 }
             }
-            return num;
+            return nResult;
         }
         public void LogSetValueError(long iBo)
         {
@@ -1522,20 +1517,20 @@ namespace Melradex.DataModel.Rules
 
         public long GetReferencedData(long nAttributeID, ref string sValue)
         {
-            string text = "";
+            string sRefText = "";
             string sLookupName = "";
             sLookupName = sValue;
-            text = this.DDService.GetEnumText(nAttributeID, sLookupName);
-            if (text != "-1")
+            sRefText = this.DDService.GetEnumText(nAttributeID, sLookupName);
+            if (sRefText != "-1")
             {
-                sValue = text;
+                sValue = sRefText;
             }
             else if (this.DDService.IsLookupAttributeID(Convert.ToInt32(nAttributeID)))
             {
-                text = this.GetSupportName(nAttributeID, sLookupName);
-                if (text != "-1")
+                sRefText = this.GetSupportName(nAttributeID, sLookupName);
+                if (sRefText != "-1")
                 {
-                    sValue = text;
+                    sValue = sRefText;
                 }
                 else
                 {
@@ -1551,105 +1546,105 @@ namespace Melradex.DataModel.Rules
         public long CopyData(string sCopyOper, long indexBo1, string sAttribute1, string sValue1, bool bModified1, long indexBo2, string sAttribute2, string sValue2, bool bModified2, bool bValue2, bool bPropertyChanged, string sFunc1, long nStart1, long nLen1, string sFunc2, long nStart2, long nLen2, string sStatus, string sOper, string sType1, string sType2, long nAttribute1ID, long nAttribute2ID)
         {
             long result = 0L;
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
-            string str = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
+            bool bEmpty1 = false;
+            bool bEmpty2 = false;
+            bool bCheckOriginal = false;
+            string sOrigin1 = "";
+            string sOrigin2 = "";
+            string sAttribute = "";
+            string sCurrent1 = "";
+            string sCurrent2 = "";
             if (sStatus == this.RCode.m_Status_Warning_High && !bValue2)
             {
-                flag3 = true;
+                bCheckOriginal = true;
             }
             if (sOper == (this.RCode.m_Compare_List) && sAttribute1.Substring(0, 1) == "@")
             {
                 sAttribute1 = sAttribute1.Substring(1);
-                flag3 = false;
+                bCheckOriginal = false;
             }
-            if (flag3)
+            if (bCheckOriginal)
             {
                 if (sAttribute1.Substring(0, 1) == "@")
                 {
-                    str3 = sAttribute1.Substring(1);
-                    str = Global.BoInterface.getOrignValue(str3, indexBo1);
-                    if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(str3, indexBo1)) == "integer")
+                    sAttribute = sAttribute1.Substring(1);
+                    sOrigin1 = Global.BoInterface.getOrignValue(sAttribute, indexBo1);
+                    if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, indexBo1)) == "integer")
                     {
-                        str4 = Convert.ToString(Global.BoInterface.GetValueNumber(str3, indexBo1));
+                        sCurrent1 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, indexBo1));
                     }
                     else
                     {
-                        str4 = Global.BoInterface.GetValue(str3, indexBo1);
+                        sCurrent1 = Global.BoInterface.GetValue(sAttribute, indexBo1);
                     }
-                    this.GetReferencedData(nAttribute1ID, ref str);
-                    this.GetReferencedData(nAttribute1ID, ref str4);
+                    this.GetReferencedData(nAttribute1ID, ref sOrigin1);
+                    this.GetReferencedData(nAttribute1ID, ref sCurrent1);
                 }
                 else
                 {
-                    str = Global.BoInterface.getOrignValue(sAttribute1, indexBo1);
+                    sOrigin1 = Global.BoInterface.getOrignValue(sAttribute1, indexBo1);
                     if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute1, indexBo1)) == "integer")
                     {
-                        str4 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute1, indexBo1));
+                        sCurrent1 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute1, indexBo1));
                     }
                     else
                     {
-                        str4 = Global.BoInterface.GetValue(sAttribute1, indexBo1);
+                        sCurrent1 = Global.BoInterface.GetValue(sAttribute1, indexBo1);
                     }
                 }
                 if (sAttribute2 != "")
                 {
                     if (sAttribute2.Substring(0, 1) == "@")
                     {
-                        str3 = sAttribute2.Substring(1);
-                        str2 = Global.BoInterface.getOrignValue(str3, indexBo2);
-                        if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(str3, indexBo2)) == "integer")
+                        sAttribute = sAttribute2.Substring(1);
+                        sOrigin2 = Global.BoInterface.getOrignValue(sAttribute, indexBo2);
+                        if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, indexBo2)) == "integer")
                         {
-                            str5 = Convert.ToString(Global.BoInterface.GetValueNumber(str3, indexBo2));
+                            sCurrent2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, indexBo2));
                         }
                         else
                         {
-                            str5 = Global.BoInterface.GetValue(str3, indexBo2);
+                            sCurrent2 = Global.BoInterface.GetValue(sAttribute, indexBo2);
                         }
-                        this.GetReferencedData(nAttribute2ID, ref str2);
-                        this.GetReferencedData(nAttribute2ID, ref str5);
+                        this.GetReferencedData(nAttribute2ID, ref sOrigin2);
+                        this.GetReferencedData(nAttribute2ID, ref sCurrent2);
                     }
                     else
                     {
-                        str2 = Global.BoInterface.getOrignValue(sAttribute2, indexBo2);
+                        sOrigin2 = Global.BoInterface.getOrignValue(sAttribute2, indexBo2);
                         if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute2, indexBo2)) == "integer")
                         {
-                            str5 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute2, indexBo2));
+                            sCurrent2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute2, indexBo2));
                         }
                         else
                         {
-                            str5 = Global.BoInterface.GetValue(sAttribute2, indexBo2);
+                            sCurrent2 = Global.BoInterface.GetValue(sAttribute2, indexBo2);
                         }
                     }
                 }
                 if (sType1 != "" || (sType1 == "" && sType2 == ""))
                 {
-                    flag = this.IsValueEmpty(str4, str);
+                    bEmpty1 = this.IsValueEmpty(sCurrent1, sOrigin1);
                 }
                 else
                 {
-                    flag = this.IsValueEmpty(str4, str);
+                    bEmpty1 = this.IsValueEmpty(sCurrent1, sOrigin1);
                 }
-                flag2 = false;
+                bEmpty2 = false;
                 if (sAttribute2 != "")
                 {
                     if (sType2 != "" || (sType1 == "" && sType2 == ""))
                     {
-                        flag2 = this.IsValueEmpty(str5, str2);
+                        bEmpty2 = this.IsValueEmpty(sCurrent2, sOrigin2);
                     }
                     else
                     {
-                        flag2 = this.IsValueEmpty(str5, str2);
+                        bEmpty2 = this.IsValueEmpty(sCurrent2, sOrigin2);
                     }
                 }
-                if (!flag && !flag2)
+                if (!bEmpty1 && !bEmpty2)
                 {
-                    if (!this.CheckConsistencyOriginalValue(str, sFunc1, nStart1, nLen1, str2, sFunc2, nStart2, nLen2, sOper, sType1, sType2,nAttribute1ID,nAttribute2ID))
+                    if (!this.CheckConsistencyOriginalValue(sOrigin1, sFunc1, nStart1, nLen1, sOrigin2, sFunc2, nStart2, nLen2, sOper, sType1, sType2,nAttribute1ID,nAttribute2ID))
                     {
                         return this.RCode.StatusEnum(sStatus);
                     }
@@ -1657,22 +1652,22 @@ namespace Melradex.DataModel.Rules
             }
             if (sType1 != "" || (sType1 == "" && sType2 == ""))
             {
-                flag = this.IsValueEmpty(sValue1, sValue1);
+                bEmpty1 = this.IsValueEmpty(sValue1, sValue1);
             }
             else
             {
-                flag = this.IsValueEmpty(sValue1, sValue1);
+                bEmpty1 = this.IsValueEmpty(sValue1, sValue1);
             }
-            flag2 = false;
+            bEmpty2 = false;
             if (sAttribute2 != "")
             {
                 if (sType2 != "" || (sType1 == "" && sType2 == ""))
                 {
-                    flag2 = this.IsValueEmpty(sValue2, sValue2);
+                    bEmpty2 = this.IsValueEmpty(sValue2, sValue2);
                 }
                 else
                 {
-                    flag2 = this.IsValueEmpty(sValue2, sValue2);
+                    bEmpty2 = this.IsValueEmpty(sValue2, sValue2);
                 }
             }
             if (!bPropertyChanged && !bModified1 && !bModified2)
@@ -1688,7 +1683,7 @@ namespace Melradex.DataModel.Rules
             }
             if (sCopyOper == this.RCode.m_Copy_BiDir)
             {
-                if (((bModified1 & bPropertyChanged) || !bPropertyChanged) & flag2 && indexBo2 > 0L)
+                if (((bModified1 & bPropertyChanged) || !bPropertyChanged) & bEmpty2 && indexBo2 > 0L)
                 {
                     result = this.SetDataBo(indexBo2, sAttribute2, sValue1, sFunc2, nStart2, nLen2);
                     if (result < 0L)
@@ -1702,7 +1697,7 @@ namespace Melradex.DataModel.Rules
                 }
                 else
                 {
-                    if (indexBo2 == 0L & flag)
+                    if (indexBo2 == 0L & bEmpty1)
                     {
                         if ((bPropertyChanged && bModified1) || !bPropertyChanged)
                         {
@@ -1716,7 +1711,7 @@ namespace Melradex.DataModel.Rules
                             return result;
                         }
                     }
-                    if ((bModified2 & bPropertyChanged || !bPropertyChanged) & flag && indexBo1 > 0L)
+                    if ((bModified2 & bPropertyChanged || !bPropertyChanged) & bEmpty1 && indexBo1 > 0L)
                     {
                         result = this.SetDataBo(indexBo1, sAttribute1, sValue2, sFunc1, nStart1, nLen1);
                         if (result < 0L)
@@ -1776,7 +1771,7 @@ namespace Melradex.DataModel.Rules
             }
             else if (sCopyOper == this.RCode.m_Copy_SourceToTarget)
             {
-                if (((bModified2 || (bValue2 && bModified1)) && bPropertyChanged || !bPropertyChanged) && flag && indexBo1 > 0L)
+                if (((bModified2 || (bValue2 && bModified1)) && bPropertyChanged || !bPropertyChanged) && bEmpty1 && indexBo1 > 0L)
                 {
                     result = this.SetDataBo(indexBo1, sAttribute1, sValue2, sFunc1, nStart1, nLen1);
                     if (result < 0L)
@@ -1806,7 +1801,7 @@ namespace Melradex.DataModel.Rules
             }
             else if (sCopyOper == this.RCode.m_Copy_TargetToSource)
             {
-                if ((((bModified1 | bModified2) && bPropertyChanged || !bPropertyChanged) && flag2) && indexBo2 > 0L)
+                if ((((bModified1 | bModified2) && bPropertyChanged || !bPropertyChanged) && bEmpty2) && indexBo2 > 0L)
                 {
                     result = this.SetDataBo(indexBo2, sAttribute2, sValue1, sFunc2, nStart2, nLen2);
                     if (result < 0L)
@@ -1843,7 +1838,7 @@ namespace Melradex.DataModel.Rules
         public string ConvertDatabyFunc(string sFunc, long nStart, long nLen, string sNewValue, string sCurrentValue)
         {
             string result = "";
-            string str = "";
+            string sPadding = "";
             switch (sFunc.ToLower())
             {
                 case "substring":
@@ -1853,8 +1848,8 @@ namespace Melradex.DataModel.Rules
                     }
                     if (nStart > sCurrentValue.Length + 1)
                     {
-                        str = str.PadRight(Convert.ToInt16(nStart) - sCurrentValue.Length);
-                        sCurrentValue += str;
+                        sPadding = sPadding.PadRight(Convert.ToInt16(nStart) - sCurrentValue.Length);
+                        sCurrentValue += sPadding;
                     }
                     if (sCurrentValue.Length > nStart + nLen - 1L)
                     {
@@ -1884,15 +1879,15 @@ namespace Melradex.DataModel.Rules
 
         public long SetDataBo(long IndexBo, string sAttribute, string sValue, string sFunc, long nStart, long nLen)
         {
-            string text = "";
+            string sOldValue = "";
             long nItemId = 0L;
             long result = 0L;
-            string text2 = "";
-            string text3 = "";
+            string sNewValue = "";
+            string sAttrName = "";
             if (sAttribute.Substring(0, 1) == "@")
             {
                 sAttribute = sAttribute.Substring(1);
-                text3 = sAttribute;
+                sAttrName = sAttribute;
                 nItemId = this.GetItemIDbyIndexBo(IndexBo);
                 this.DDService.GetItemName2(nItemId);
                 if (sAttribute == "-1")
@@ -1901,21 +1896,21 @@ namespace Melradex.DataModel.Rules
                 }
                 if (sAttribute.ToUpper() == "UOM_CODE")
                 {
-                    sAttribute = text3;
+                    sAttribute = sAttrName;
                 }
             }
             if (sFunc == "")
             {
                 if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, IndexBo)) == "integer")
                 {
-                    text = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
+                    sOldValue = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
                 }
                 else
                 {
-                    text = Global.BoInterface.GetValue(sAttribute, IndexBo);
+                    sOldValue = Global.BoInterface.GetValue(sAttribute, IndexBo);
                     if (Global.BoInterface.IsValueNull())
                     {
-                        text = null;
+                        sOldValue = null;
                     }
                 }
                 result = Global.BoInterface.SetValue(sAttribute, sValue, IndexBo);
@@ -1928,32 +1923,32 @@ namespace Melradex.DataModel.Rules
             {
                 if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, IndexBo)) == "integer")
                 {
-                    text = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
+                    sOldValue = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
                 }
                 else
                 {
-                    text = Global.BoInterface.GetValue(sAttribute, IndexBo);
+                    sOldValue = Global.BoInterface.GetValue(sAttribute, IndexBo);
                 }
-                if (text == null)
+                if (sOldValue == null)
                 {
-                    text = "";
+                    sOldValue = "";
                 }
-                sValue = this.ConvertDatabyFunc(sFunc, nStart, nLen, sValue, text);
+                sValue = this.ConvertDatabyFunc(sFunc, nStart, nLen, sValue, sOldValue);
                 result = Global.BoInterface.SetValue(sAttribute, sValue, IndexBo);
             }
             if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, IndexBo)) == "integer")
             {
-                text2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
+                sNewValue = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, IndexBo));
             }
             else
             {
-                text2 = Global.BoInterface.GetValue(sAttribute, IndexBo);
+                sNewValue = Global.BoInterface.GetValue(sAttribute, IndexBo);
                 if (Global.BoInterface.IsValueNull())
                 {
-                    text2 = null;
+                    sNewValue = null;
                 }
             }
-            if (result == 0L && text == text2)
+            if (result == 0L && sOldValue == sNewValue)
             {
                 result = -1L;
             }
@@ -2121,8 +2116,8 @@ namespace Melradex.DataModel.Rules
         public void WriteBufferRow(long nRuleId, string sRuleName, string sDesc, long nResult, string sStatus, string sOperator, bool bValue2, string sAttribute1, string sAttribute2, long indexBo1, long indexBo2, string sValue1, string sValue2, bool bModified1, bool bModified2, string sFunc1, long nStart1, long nLen1, string sFunc2, long nStart2, long nLen2)
         {
             DataRow dataRow;
-            long num = 0L;
-            long num2 = 0L;
+            long nItem1ID = 0L;
+            long nItem2ID = 0L;
             if (this.RuleBufferResult.dsBuffer.Tables.Count == 0)
             {
                 this.RuleBufferResult.OpenRuleBuffer();
@@ -2144,10 +2139,10 @@ namespace Melradex.DataModel.Rules
             dataRow["value2"] = sValue2;
             dataRow["item1"] = Convert.ToInt16(indexBo1);
             dataRow["item2"] = Convert.ToInt16(indexBo2);
-            num = this.GetItemIDbyIndexBo(indexBo1);
-            num2 = this.GetItemIDbyIndexBo(indexBo2);
-            dataRow["item1ID"] = num;
-            dataRow["item2ID"] = num2;
+            nItem1ID = this.GetItemIDbyIndexBo(indexBo1);
+            nItem2ID = this.GetItemIDbyIndexBo(indexBo2);
+            dataRow["item1ID"] = nItem1ID;
+            dataRow["item2ID"] = nItem2ID;
             if (bModified1)
             {
                 dataRow["ItemModified"] = 1;
@@ -2167,29 +2162,29 @@ namespace Melradex.DataModel.Rules
 
         public bool CheckFilter(DataRow[] RFilter, long nRelationID, ref bool bPropertyChanged)
         {
-            bool flag = false;
-            bool flag2 = false;
-            string text = "";
-            string text2 = "";
-            string text3 = "";
-            string text4 = "";
-            string text5 = "";
-            string text6 = "";
-            string text7 = "";
-            bool flag3 = true;
-            string text8 = "";
-            string text9 = "";
-            string text10 = "";
-            bool flag4 = false;
-            bool flag5 = false;
-            string text11 = "";
-            string text12 = "";
-            string text13 = "";
-            string text14 = "";
-            string text15 = "";
-            string text16 = "";
-            long attributeFieldId = 0L;
-            long num = 0L;
+            bool bResult = false;
+            bool bValue2 = false;
+            string sLogical = "";
+            string sOperator = "";
+            string sStatus = "";
+            string sValue1 = "";
+            string sValue2 = "";
+            string sCopy = "";
+            string sDesc = "";
+            bool bFilter = true;
+            string sPrevLogical = "";
+            string sOperand1 = "";
+            string sOperand2 = "";
+            bool bModified1 = false;
+            bool bModified2 = false;
+            string sType1 = "";
+            string sType2 = "";
+            string sFunc1 = "";
+            string sAttribute1 = "";
+            string sAttribute2 = "";
+            string sFunc2 = "";
+            long indexBo1 = 0L;
+            long indexBo2 = 0L;
             long nStart1 = 0L;
             long nLen1 = 0L;
             long nStart2 = 0L;
@@ -2198,84 +2193,84 @@ namespace Melradex.DataModel.Rules
             long nAttribute2ID = 0L;
             foreach (DataRow dataRow in RFilter)
             {
-                text4 = "";
-                text5 = "";
-                text2 = "";
-                text = "";
-                flag2 = false;
-                text7 = "";
-                flag4 = false;
-                flag5 = false;
-                text13 = "";
-                text16 = "";
+                sValue1 = "";
+                sValue2 = "";
+                sOperator = "";
+                sLogical = "";
+                bValue2 = false;
+                sDesc = "";
+                bModified1 = false;
+                bModified2 = false;
+                sFunc1 = "";
+                sFunc2 = "";
                 nStart1 = 0L;
                 nLen1 = 0L;
                 nStart2 = 0L;
                 nLen2 = 0L;
                 nAttribute1ID = 0L;
                 nAttribute2ID = 0L;
-                flag = ReadConsistencyRow(dataRow, ref text4, ref text5, ref text2, ref text, ref text3, ref text6, ref flag2, ref text7, ref flag4, ref flag5, ref text14, ref text15, ref attributeFieldId, ref num, ref text9, ref text10, ref text13, ref text16, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
-                if (flag)
+                bResult = ReadConsistencyRow(dataRow, ref sValue1, ref sValue2, ref sOperator, ref sLogical, ref sStatus, ref sCopy, ref bValue2, ref sDesc, ref bModified1, ref bModified2, ref sAttribute1, ref sAttribute2, ref indexBo1, ref indexBo2, ref sOperand1, ref sOperand2, ref sFunc1, ref sFunc2, ref nStart1, ref nLen1, ref nStart2, ref nLen2, ref nAttribute1ID, ref nAttribute2ID);
+                if (bResult)
                 {
-                    if (text14.Substring(0, 1) == "@")
+                    if (sAttribute1.Substring(0, 1) == "@")
                     {
-                        text11 = "string";
+                        sType1 = "string";
                     }
                     else
                     {
-                        text11 = this.DDService.GetDataTypebyAttribute(text14);
+                        sType1 = this.DDService.GetDataTypebyAttribute(sAttribute1);
                     }
-                    if (text11 == "")
+                    if (sType1 == "")
                     {
-                        text11 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(text14, attributeFieldId));
+                        sType1 = this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute1, indexBo1));
                     }
-                    if (text15 != "")
+                    if (sAttribute2 != "")
                     {
-                        if (text15.Substring(0, 1) == "@")
+                        if (sAttribute2.Substring(0, 1) == "@")
                         {
-                            text12 = "string";
+                            sType2 = "string";
                         }
                         else
                         {
-                            text12 = this.DDService.GetDataTypebyAttribute(text15);
+                            sType2 = this.DDService.GetDataTypebyAttribute(sAttribute2);
                         }
                     }
                     if (nRelationID > 0L)
                     {
-                        Array array = null;
-                        this.DDService.GetRelationKeyList(nRelationID, ref array);
+                        Array sKeyList = null;
+                        this.DDService.GetRelationKeyList(nRelationID, ref sKeyList);
                     }
                     bPropertyChanged = false;
-                    flag = this.CompareValues(text4, text5, text2, text11, text12, attributeFieldId, num, flag2, text14, text15, false, nAttribute1ID, nAttribute2ID);
+                    bResult = this.CompareValues(sValue1, sValue2, sOperator, sType1, sType2, indexBo1, indexBo2, bValue2, sAttribute1, sAttribute2, false, nAttribute1ID, nAttribute2ID);
                 }
                 else
                 {
-                    flag = false;
+                    bResult = false;
                 }
-                if (text == "")
+                if (sLogical == "")
                 {
-                    text = this.RCode.m_Logical_And;
+                    sLogical = this.RCode.m_Logical_And;
                 }
-                if (text8 == "")
+                if (sPrevLogical == "")
                 {
-                    flag3 = flag;
+                    bFilter = bResult;
                 }
-                else if (text8 == this.RCode.m_Logical_And)
+                else if (sPrevLogical == this.RCode.m_Logical_And)
                 {
-                    flag3 &= flag;
+                    bFilter &= bResult;
                 }
-                else if (text8 == this.RCode.m_Logical_Or)
+                else if (sPrevLogical == this.RCode.m_Logical_Or)
                 {
-                    flag3 |= flag;
+                    bFilter |= bResult;
                 }
-                text8 = text;
+                sPrevLogical = sLogical;
             }
-            return flag3;
+            return bFilter;
         }
         public long GetLookupData(long nAttrID, string sFunc, long nStart, long nLen, ref string sValue)
         {
             string sCommand = "";
-            string text = "";
+            string sError = "";
             try
             {
                 sCommand = this.DDService.GetReferenceSql(nAttrID);
@@ -2284,7 +2279,7 @@ namespace Melradex.DataModel.Rules
                     return -1L;
                 }
                 sCommand = sCommand.Replace("= ?", "= " + ToSqlLiteral(sValue));
-                DataSet dataFromSql = this.RBase.GetDataFromSql(sCommand, ref text);
+                DataSet dataFromSql = this.RBase.GetDataFromSql(sCommand, ref sError);
                 if (dataFromSql.Tables.Count < 1)
                 {
                     return -1L;
@@ -2308,7 +2303,7 @@ namespace Melradex.DataModel.Rules
         }
         public long GetItemdata(long nItemID, long nAttrID, string sFunc, long nStart, long nLen, ref string sResult, ref bool bModified, ref string sAttr, ref long nIndex, bool bRefData)
         {
-            string text = "";
+            string sRefText = "";
             try
             {
                 if (nItemID < 0L)
@@ -2350,18 +2345,18 @@ namespace Melradex.DataModel.Rules
                 }
                 if (bRefData)
                 {
-                    text = this.DDService.GetEnumText(nAttrID, sResult);
-                    if (text != "-1")
+                    sRefText = this.DDService.GetEnumText(nAttrID, sResult);
+                    if (sRefText != "-1")
                     {
-                        sResult = text;
+                        sResult = sRefText;
                         sAttr = "@" + sAttr;
                     }
                     else if (this.DDService.IsLookupAttributeID(Convert.ToInt32(nAttrID)))
                     {
-                        text = this.GetSupportName(nAttrID, sResult);
-                        if (text != "-1")
+                        sRefText = this.GetSupportName(nAttrID, sResult);
+                        if (sRefText != "-1")
                         {
-                            sResult = text;
+                            sResult = sRefText;
                             sAttr = "@" + sAttr;
                         }
                     }
@@ -2689,22 +2684,22 @@ namespace Melradex.DataModel.Rules
         public bool TestLess(object LHS, object RHS, string sType1, string sType2)
         {
             bool result = false;
-            double num = 0.0;
+            double dDiff = 0.0;
             try
             {
                 if (!(sType1 == "string") && !(sType1 == "") && !(sType2 == "string"))
                 {
                     if (sType1 == "float")
                     {
-                        num = Convert.ToDouble(RHS) - Convert.ToDouble(LHS);
-                        if (num > 0.0)
+                        dDiff = Convert.ToDouble(RHS) - Convert.ToDouble(LHS);
+                        if (dDiff > 0.0)
                         {
                             result = true;
                         }
                         else
                         {
-                            num *= -1.0;
-                            if (num < this.iTolerance)
+                            dDiff *= -1.0;
+                            if (dDiff < this.iTolerance)
                             {
                                 result = true;
                             }
@@ -2742,7 +2737,7 @@ namespace Melradex.DataModel.Rules
         public bool TestEqual(object LHS, object RHS, string sType1, string sType2)
         {
             bool result = false;
-            double num = 0.0;
+            double dDiff = 0.0;
             try
             {
                 if (!sType1.Contains("string") && !(sType1 == "") && !sType2.Contains("string"))
@@ -2773,12 +2768,12 @@ namespace Melradex.DataModel.Rules
                         }
                         else
                         {
-                            num = Convert.ToDouble(LHS) - Convert.ToDouble(RHS);
-                            if (num < 0.0)
+                            dDiff = Convert.ToDouble(LHS) - Convert.ToDouble(RHS);
+                            if (dDiff < 0.0)
                             {
-                                num *= -1.0;
+                                dDiff *= -1.0;
                             }
-                            if (num <= this.iTolerance)
+                            if (dDiff <= this.iTolerance)
                             {
                                 result = true;
                             }
@@ -2799,13 +2794,13 @@ namespace Melradex.DataModel.Rules
         public bool CompareValues(object LHS, object RHS, string sOper, string sType1, string sType2, long iBoIndex1, long iBoIndex2, bool bValue2, string sAttribute1, string sAttribute2, bool bCheckOriginal, long nAttribute1ID, long nAttribute2ID)
         {
             bool result = false;
-            string text = "";
-            string text2 = "";
-            string text3 = "";
-            string str3 = "";
-            string text4 = "";
-            bool flag = false;
-            bool flag2 = false;
+            string sOrigin2 = "";
+            string sCurrent1 = "";
+            string sAttribute = "";
+            string sCurrent2 = "";
+            string sOrigin1 = "";
+            bool bEmpty1 = false;
+            bool bEmpty2 = false;
             try
             {
                 sAttribute1 = GetLookUpTableAttrNameInBO(nAttribute1ID, iBoIndex1, sAttribute1);
@@ -2845,40 +2840,40 @@ namespace Melradex.DataModel.Rules
                     {
                         if (sAttribute1.Substring(0, 1) == "@")
                         {
-                            text3 = sAttribute1.Substring(1);
-                            text4 = Global.BoInterface.getOrignValue(text3, iBoIndex1);
-                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(text3, iBoIndex1)) == "integer")
+                            sAttribute = sAttribute1.Substring(1);
+                            sOrigin1 = Global.BoInterface.getOrignValue(sAttribute, iBoIndex1);
+                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, iBoIndex1)) == "integer")
                             {
-                                text2 = Convert.ToString(Global.BoInterface.GetValueNumber(text3, iBoIndex1));
+                                sCurrent1 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, iBoIndex1));
                             }
                             else
                             {
-                                text2 = Global.BoInterface.GetValue(text3, iBoIndex1);
+                                sCurrent1 = Global.BoInterface.GetValue(sAttribute, iBoIndex1);
                             }
-                            this.GetReferencedData(nAttribute1ID, ref text4);
-                            this.GetReferencedData(nAttribute1ID, ref text2);
+                            this.GetReferencedData(nAttribute1ID, ref sOrigin1);
+                            this.GetReferencedData(nAttribute1ID, ref sCurrent1);
                         }
                         else
                         {
-                            text4 = Global.BoInterface.getOrignValue(sAttribute1, iBoIndex1);
+                            sOrigin1 = Global.BoInterface.getOrignValue(sAttribute1, iBoIndex1);
                             if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute1, iBoIndex1)) == "integer")
                             {
-                                text2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute1, iBoIndex1));
+                                sCurrent1 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute1, iBoIndex1));
                             }
                             else
                             {
-                                text2 = Global.BoInterface.GetValue(sAttribute1, iBoIndex1);
+                                sCurrent1 = Global.BoInterface.GetValue(sAttribute1, iBoIndex1);
                             }
                         }
                         if (sType1 != "" || (sType1 == "" && sType2 == ""))
                         {
-                            flag = this.IsValueEmpty(text2, text4);
+                            bEmpty1 = this.IsValueEmpty(sCurrent1, sOrigin1);
                         }
                         else
                         {
-                            flag = this.IsValueEmpty(text2, text4);
+                            bEmpty1 = this.IsValueEmpty(sCurrent1, sOrigin1);
                         }
-                        if (flag)
+                        if (bEmpty1)
                         {
                             return true;
                         }
@@ -2887,40 +2882,40 @@ namespace Melradex.DataModel.Rules
                     {
                         if (sAttribute2.Substring(0, 1) == "@")
                         {
-                            text3 = sAttribute2.Substring(1);
-                            text = Global.BoInterface.getOrignValue(text3, iBoIndex2);
-                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(text3, iBoIndex2)) == "integer")
+                            sAttribute = sAttribute2.Substring(1);
+                            sOrigin2 = Global.BoInterface.getOrignValue(sAttribute, iBoIndex2);
+                            if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute, iBoIndex2)) == "integer")
                             {
-                                str3 = Convert.ToString(Global.BoInterface.GetValueNumber(text3, iBoIndex2));
+                                sCurrent2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute, iBoIndex2));
                             }
                             else
                             {
-                                str3 = Global.BoInterface.GetValue(text3, iBoIndex2);
+                                sCurrent2 = Global.BoInterface.GetValue(sAttribute, iBoIndex2);
                             }
-                            this.GetReferencedData(nAttribute2ID, ref text);
-                            this.GetReferencedData(nAttribute2ID, ref str3);
+                            this.GetReferencedData(nAttribute2ID, ref sOrigin2);
+                            this.GetReferencedData(nAttribute2ID, ref sCurrent2);
                         }
                         else
                         {
                             if (this.DDService.GetTypeName(Global.BoInterface.getFieldType(sAttribute2, iBoIndex2)) == "integer")
                             {
-                                str3 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute2, iBoIndex2));
+                                sCurrent2 = Convert.ToString(Global.BoInterface.GetValueNumber(sAttribute2, iBoIndex2));
                             }
                             else
                             {
-                                str3 = Global.BoInterface.GetValue(sAttribute2, iBoIndex2);
+                                sCurrent2 = Global.BoInterface.GetValue(sAttribute2, iBoIndex2);
                             }
-                            text = Global.BoInterface.getOrignValue(sAttribute2, iBoIndex2);
+                            sOrigin2 = Global.BoInterface.getOrignValue(sAttribute2, iBoIndex2);
                         }
                         if (sType2 != "" || (sType1 == "" && sType2 == ""))
                         {
-                            flag2 = this.IsValueEmpty(str3, text);
+                            bEmpty2 = this.IsValueEmpty(sCurrent2, sOrigin2);
                         }
                         else
                         {
-                            flag2 = this.IsValueEmpty(str3, text);
+                            bEmpty2 = this.IsValueEmpty(sCurrent2, sOrigin2);
                         }
-                        if (!bValue2 && flag2)
+                        if (!bValue2 && bEmpty2)
                         {
                             return true;
                         }
@@ -2970,9 +2965,7 @@ namespace Melradex.DataModel.Rules
                 }
                 else if (sOper == this.RCode.m_Compare_IN)
                 {
-                    text2 = "," + LHS.ToString() + ",";
-                    text3 = "," + RHS.ToString() + ",";
-                    if (text3.Contains(text2))
+                    if (("," + RHS.ToString() + ",").Contains("," + LHS.ToString() + ","))
                     {
                         result = true;
                     }
@@ -3023,16 +3016,14 @@ namespace Melradex.DataModel.Rules
                 }
                 else if (sOper == this.RCode.m_Compare_Like)
                 {
-                    text2 = LHS.ToString();
-                    text3 = RHS.ToString();
-                    result = text2.Contains(text3);
+                    result = LHS.ToString().Contains(RHS.ToString());
                 }
                 else if (sOper == this.RCode.m_Compare_Even)
                 {
                     if (sType1 == "integer" && sType2 == "integer")
                     {
-                        long num = Convert.ToInt32(LHS);
-                        if (num == num / 2L * 2L)
+                        long nValue = Convert.ToInt32(LHS);
+                        if (nValue == nValue / 2L * 2L)
                         {
                             result = true;
                         }
@@ -3042,8 +3033,8 @@ namespace Melradex.DataModel.Rules
                 {
                     if (sType1 == "integer" && sType2 == "integer")
                     {
-                        long num2 = Convert.ToInt32(LHS);
-                        if (num2 != num2 / 2L * 2L)
+                        long nValue = Convert.ToInt32(LHS);
+                        if (nValue != nValue / 2L * 2L)
                         {
                             result = true;
                         }
