@@ -35,7 +35,7 @@ namespace Melradex.DataModel.Rules
             {
                 text = text + " " + ex.Message;
                 Global.Writelog(text, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -82,7 +82,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 text = text + " " + ex.Message;
-                result = -1L;
+                result = E_FAIL;
             }
 
             Global.Writelog(text, 9L);
@@ -235,14 +235,14 @@ namespace Melradex.DataModel.Rules
                     else
                     {
                         Global.Writelog(text2 + " E_FAIL", 9L);
-                        result = -1L;
+                        result = E_FAIL;
                         return result;
                     }
                 }
                 else
                 {
                     Global.Writelog(text2 + " E_FAIL", 9L);
-                    result = -1L;
+                    result = E_FAIL;
                     return result;
                 }
 
@@ -252,7 +252,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 Global.Writelog(text2 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -348,7 +348,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 Global.Writelog(text + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -492,7 +492,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 Global.Writelog(text2 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -525,19 +525,19 @@ namespace Melradex.DataModel.Rules
                     else
                     {
                         Global.Writelog(text2 + " ItemType == '' ", 9L);
-                        result = -1L;
+                        result = E_FAIL;
                     }
                 }
                 else
                 {
                     Global.Writelog(text2 + " ItemType is null ", 9L);
-                    result = -1L;
+                    result = E_FAIL;
                 }
             }
             catch (Exception ex)
             {
                 Global.Writelog(text2 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -619,7 +619,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 Global.Writelog(text3 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -649,7 +649,7 @@ namespace Melradex.DataModel.Rules
             catch (Exception ex)
             {
                 Global.Writelog(text2 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
@@ -727,13 +727,13 @@ namespace Melradex.DataModel.Rules
                 else
                 {
                     Global.Writelog(text2 + " E_FAIL", 9L);
-                    result = -1L;
+                    result = E_FAIL;
                 }
             }
             catch (Exception ex)
             {
                 Global.Writelog(text2 + " " + ex.Message, 9L);
-                result = -1L;
+                result = E_FAIL;
             }
 
             return result;
