@@ -226,7 +226,7 @@ namespace Melradex.DataModel.Rules
             int nMaxStatus = 0;
 
             nMaxStatus = GetMaxStatus();
-            if (nMaxStatus == 1)
+            if (nMaxStatus == (int)CodeList.eConsistencyStatus.Status_Warning_Low)
             {
                 foreach (DataRow objRow in dsBuffer.Tables[0].Rows)
                 {
@@ -239,20 +239,20 @@ namespace Melradex.DataModel.Rules
             if (bBatchMode == true)
             {
                 //output error about
-                if (nMaxStatus == 3)
+                if (nMaxStatus == (int)CodeList.eConsistencyStatus.Status_Error)
                 {
-                    foreach (DataRow OBJrOW in dsBuffer.Tables[0].Rows)
+                    foreach (DataRow objRow in dsBuffer.Tables[0].Rows)
                     {
-                        LogRuleInconsistency(OBJrOW["Name"].ToString(), OBJrOW["Description"].ToString(), OBJrOW["Status"].ToString());
+                        LogRuleInconsistency(objRow["Name"].ToString(), objRow["Description"].ToString(), objRow["Status"].ToString());
 
                         //update the sError recordset only once for each  rule that has inconsistent data;no duplicates.
-                        if (sError.Contains("'" + OBJrOW["Name"] + "'") == false)
+                        if (sError.Contains("'" + objRow["Name"] + "'") == false)
                         {
                             if (sError != "")
                             {
                                 sError = sError + "~r~n";
                             }
-                            sError = sError + "The software has detected a rule inconsistency. Rule name:'" + OBJrOW["Name"] + "'";
+                            sError = sError + "The software has detected a rule inconsistency. Rule name:'" + objRow["Name"] + "'";
 
                         }
 
@@ -298,7 +298,7 @@ namespace Melradex.DataModel.Rules
             {
                 // In the case of error the software should continue to check solutions whereas
                 // the only logging is of the rule inconsistency.
-                if (nMaxStatus == 1)
+                if (nMaxStatus == (int)CodeList.eConsistencyStatus.Status_Warning_Low)
                 {
                     foreach (DataRow objRow in dsBuffer.Tables[0].Rows)
                     {

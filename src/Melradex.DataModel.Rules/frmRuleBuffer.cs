@@ -42,7 +42,7 @@ namespace Melradex.DataModel.Rules
                 MessageBox.Show("Rule buffer is empty");
                 return;
             }
-            if (nMaxStatus >= 3)
+            if (nMaxStatus >= (int)CodeList.eConsistencyStatus.Status_Error)
             {
                 Solution.ReadOnly = true;
             }
@@ -59,7 +59,7 @@ namespace Melradex.DataModel.Rules
                 dataGridView1.Rows[nNewRow].Cells["Desc"].Value = dRow["description"].ToString();
                 dataGridView1.Rows[nNewRow].Cells["Status"].Value = dRow["status"].ToString();
 
-                if (nMaxStatus < 3)
+                if (nMaxStatus < (int)CodeList.eConsistencyStatus.Status_Error)
                 {
                     dataGridView1.Rows[nNewRow].Cells["Solution"].Value = sApprove;
                 }
@@ -90,7 +90,7 @@ namespace Melradex.DataModel.Rules
             set
             {
                 nMaxStatus = value;
-                if (nMaxStatus == 3)
+                if (nMaxStatus == (int)CodeList.eConsistencyStatus.Status_Error)
                 {
                     btnAccept.Enabled = false;
                 }
@@ -188,7 +188,7 @@ namespace Melradex.DataModel.Rules
                 return;
             }
 
-            if (dataGridView1.CurrentCell.ColumnIndex != 3)//Solution
+            if (dataGridView1.CurrentCell.ColumnIndex != Solution.Index)
             {
                 return;
             }
