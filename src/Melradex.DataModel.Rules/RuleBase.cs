@@ -130,8 +130,8 @@ namespace Melradex.DataModel.Rules
                 ds.Tables[0].Columns[ds.Tables[0].Columns.Count - 1].ColumnName = "DbStat";
                 ds.Tables[0].Columns[ds.Tables[0].Columns.Count - 1].DataType = System.Type.GetType("System.String");
 
-                foreach (var t in ds.Tables[0].Rows)
-                    ((System.Data.DataRow)t)["DbStat"] = "P";
+                foreach (System.Data.DataRow t in ds.Tables[0].Rows)
+                    t["DbStat"] = "P";
                 return "";
             }
             catch (Exception Err)
@@ -339,7 +339,7 @@ namespace Melradex.DataModel.Rules
                 return false;
         }
 
-        private string SetFomatData()
+        private string GetSysDate()
         {
             string sSysDate = "";
 
@@ -429,7 +429,7 @@ namespace Melradex.DataModel.Rules
             System.Data.DataRow[] drRows;
             string sSysDate = "";
 
-            sSysDate = SetFomatData();
+            sSysDate = GetSysDate();
             drRows = DsGroup.Tables[0].Select("DbStat = 'I'");
             if (drRows.Length > 0)
             {
@@ -744,7 +744,7 @@ namespace Melradex.DataModel.Rules
             System.Data.DataRow[] drRows;
             string sSysDate = "";
 
-            sSysDate = SetFomatData();
+            sSysDate = GetSysDate();
             //insert 
             drRows = DsRuleData.Tables[0].Select("DbStat = 'I'");
             if (drRows.Length > 0)
@@ -894,7 +894,7 @@ namespace Melradex.DataModel.Rules
             System.Data.DataRow[] drRows;
             string sSysDate = "";
 
-            sSysDate = SetFomatData();
+            sSysDate = GetSysDate();
             //delete
 
             drRows = DsRuleCond.Tables[0].Select("DbStat = 'D'");
