@@ -27,7 +27,7 @@ namespace Melradex.DataModel.Rules
                 var text2 = "";
                 text2 = Convert.ToString(index) + "!" + sProperty;
                 var num = Convert.ToInt64(Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getvaluenumber", text2, "SLS",
-                    Global.lMainInterfaceIndex));
+                    Global.objMainInterface));
                 Global.Writelog(text, 9L);
                 result = num;
             }
@@ -97,7 +97,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 result = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("itemname", Convert.ToString(Index), "SL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (result != null)
                 {
                     Global.Writelog(text, 9L);
@@ -126,7 +126,7 @@ namespace Melradex.DataModel.Rules
                     if (text2 != "")
                     {
                         result = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getvalue", text2 + "!" + Convert.ToString(Index),
-                            "SSL", Global.lMainInterfaceIndex);
+                            "SSL", Global.objMainInterface);
                     }
                     else
                     {
@@ -158,7 +158,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 var text2 = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("primarycolumn1", Convert.ToString(Index), "SL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 Global.Writelog(text, 9L);
                 result = text2;
             }
@@ -179,7 +179,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 var text2 = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("primarycolumn2", Convert.ToString(Index), "SL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 Global.Writelog(text, 9L);
                 result = text2;
             }
@@ -200,7 +200,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 var text2 = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("primarycolumn3", Convert.ToString(Index), "SL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 Global.Writelog(text, 9L);
                 result = text2;
             }
@@ -230,7 +230,7 @@ namespace Melradex.DataModel.Rules
                         Global.Writelog("Attribute value = " + sValue, 9L);
                         text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("setvalue",
                             sProperty + "!" + sValue + "!" + Convert.ToString(Index), "LSSL",
-                            Global.lMainInterfaceIndex);
+                            Global.objMainInterface);
                     }
                     else
                     {
@@ -270,7 +270,7 @@ namespace Melradex.DataModel.Rules
                 {
                     Global.Writelog("Attribute name = " + sProperty, 0L);
                     text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getvalue",
-                        Convert.ToString(sProperty + "!" + Convert.ToString(index)), "SSL", Global.lMainInterfaceIndex);
+                        Convert.ToString(sProperty + "!" + Convert.ToString(index)), "SSL", Global.objMainInterface);
                 }
 
                 Global.Writelog(text2 + " Attribute value = " + text, 9L);
@@ -295,7 +295,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 result = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("itemtype", Convert.ToString(Index), "SL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (result != null)
                 {
                     Global.Writelog(text, 9L);
@@ -438,9 +438,9 @@ namespace Melradex.DataModel.Rules
             try
             {
                 Global.Writelog(text3, 0L);
-                Global.lMainInterfaceIndex =
+                Global.objMainInterface =
                     new ProxyObject(Convert.ToInt32(InterfaceIndex), Melradex.Core.Initialize.Global.Instance.Proxy);
-                var text4 = ItemType(Global.lMainInterfaceIndex.ProxyID);
+                var text4 = ItemType(Global.objMainInterface.ProxyID);
                 text = text4.ToLower();
                 text2 = CRule.CheckGUIRule(text);
                 Global.Writelog(text3, 9L);
@@ -472,18 +472,18 @@ namespace Melradex.DataModel.Rules
             {
                 proxyObject = new ProxyObject(Convert.ToInt32(InterfaceIndex), Melradex.Core.Initialize.Global.Instance.Proxy);
                 Global.Writelog(text2, 0L);
-                if (Global.lMainInterfaceIndex != null && Global.lMainInterfaceIndex != proxyObject)
+                if (Global.objMainInterface != null && Global.objMainInterface != proxyObject)
                 {
-                    proxyObject = Global.lMainInterfaceIndex;
+                    proxyObject = Global.objMainInterface;
                 }
 
-                Global.lMainInterfaceIndex =
+                Global.objMainInterface =
                     new ProxyObject(Convert.ToInt32(InterfaceIndex), Melradex.Core.Initialize.Global.Instance.Proxy);
                 text = ItemType(ItemIndex);
                 var result2 = CRule.CheckRule(Convert.ToInt16(RuleType), text, bPropertyChanged, ItemIndex);
-                if (proxyObject != null && Global.lMainInterfaceIndex != proxyObject)
+                if (proxyObject != null && Global.objMainInterface != proxyObject)
                 {
-                    Global.lMainInterfaceIndex = proxyObject;
+                    Global.objMainInterface = proxyObject;
                 }
 
                 Global.Writelog(text2, 9L);
@@ -511,7 +511,7 @@ namespace Melradex.DataModel.Rules
                     if (!string.IsNullOrEmpty(ItemType))
                     {
                         text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("createbo", ItemType, "LS",
-                            Global.lMainInterfaceIndex);
+                            Global.objMainInterface);
                         if (text != null)
                         {
                             Global.Writelog(text2 + "=" + text, 9L);
@@ -551,7 +551,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text2, 0L);
                 text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("commititem", Convert.ToString(Index), "LL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (text != null)
                 {
                     Global.Writelog(text2, 9L);
@@ -577,7 +577,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text2, 0L);
                 text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("createitem", Convert.ToString(Index), "LL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (text != null)
                 {
                     Global.Writelog(text2, 9L);
@@ -604,7 +604,7 @@ namespace Melradex.DataModel.Rules
             {
                 text = Convert.ToString(ID1) + "|" + Convert.ToString(ID2) + "|" + Convert.ToString(ID3);
                 text2 = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getitem", text + "!" + Convert.ToString(Index), "LSL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (text2 != null)
                 {
                     Global.Writelog(text3, 9L);
@@ -634,7 +634,7 @@ namespace Melradex.DataModel.Rules
             try
             {
                 text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("destroyitem", Convert.ToString(Index), "LL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (text != null)
                 {
                     Global.Writelog(text2, 9L);
@@ -667,7 +667,7 @@ namespace Melradex.DataModel.Rules
                     if (sPropName != "")
                     {
                         if (Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("ismodified",
-                            sPropName + "!" + Convert.ToString(index), "LSL", Global.lMainInterfaceIndex) == "1")
+                            sPropName + "!" + Convert.ToString(index), "LSL", Global.objMainInterface) == "1")
                         {
                             Global.Writelog(text + " True", 9L);
                             result = true;
@@ -711,7 +711,7 @@ namespace Melradex.DataModel.Rules
                 ItemCount = 0L;
                 text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("reteriverelateditems",
                     Convert.ToString(Index) + "!" + Convert.ToString(lRelationID), "SLL",
-                    Global.lMainInterfaceIndex);
+                    Global.objMainInterface);
                 if (text != null)
                 {
                     var array = text.Split(',');
@@ -752,7 +752,7 @@ namespace Melradex.DataModel.Rules
                     if (sProperty != "")
                     {
                         text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getfieldtype",
-                            sProperty + "!" + Convert.ToString(Index), "SSL", Global.lMainInterfaceIndex);
+                            sProperty + "!" + Convert.ToString(Index), "SSL", Global.objMainInterface);
                         if (text != null)
                         {
                             Global.Writelog(text2, 9L);
@@ -798,7 +798,7 @@ namespace Melradex.DataModel.Rules
                     if (sProperty != "")
                     {
                         text = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getorignvalue",
-                            sProperty + "!" + Convert.ToString(Index), "SSL", Global.lMainInterfaceIndex);
+                            sProperty + "!" + Convert.ToString(Index), "SSL", Global.objMainInterface);
                         if (text != null)
                         {
                             Global.Writelog(text2, 9L);
@@ -839,7 +839,7 @@ namespace Melradex.DataModel.Rules
             try
             {
                 if (Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("is_new_item", Convert.ToString(Index), "LL",
-                    Global.lMainInterfaceIndex) == "1")
+                    Global.objMainInterface) == "1")
                 {
                     Global.Writelog(text + " True", 9L);
                     result = true;
@@ -867,7 +867,7 @@ namespace Melradex.DataModel.Rules
             {
                 Global.Writelog(text, 0L);
                 result = Convert.ToBoolean(Convert.ToInt32(Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("isvaluenull", "", "B",
-                    Global.lMainInterfaceIndex)));
+                    Global.objMainInterface)));
                 Global.Writelog(text, 9L);
             }
             catch (Exception ex)

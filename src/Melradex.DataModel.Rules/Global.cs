@@ -7,7 +7,7 @@ namespace Melradex.DataModel.Rules
 {
     class Global
     {
-        public static Communication.Proxy.ProxyObject lMainInterfaceIndex;
+        public static Communication.Proxy.ProxyObject objMainInterface;
         public static BoWrapper BoInterface;
         static bool bChecked = false;
         //logging
