@@ -62,8 +62,8 @@ namespace Melradex.DataModel.Rules
                 }
 
                 int nArgCount = 0;
-                Assembly _ass = GetPluginAssembly(strAssemblyName);
-                if (_ass == null)
+                Assembly pluginAssembly = GetPluginAssembly(strAssemblyName);
+                if (pluginAssembly == null)
                 {
                     ErrorText = "Assembly/Functionality not exist";
                     ErrorCode = -1;
@@ -75,7 +75,7 @@ namespace Melradex.DataModel.Rules
 
                 try
                 {
-                    modules = _ass.GetModules();
+                    modules = pluginAssembly.GetModules();
                 }
                 catch (Exception ex)
                 {
@@ -112,14 +112,14 @@ namespace Melradex.DataModel.Rules
                                 _bIsClassExist = true;
 
 
-                                Type[] obje = t.GetInterfaces();
-                                for (int i = 0; i < obje.Length; i++)
+                                Type[] interfaces = t.GetInterfaces();
+                                for (int i = 0; i < interfaces.Length; i++)
                                 {
                                     // Checking for the interface  
-                                    if (obje[i].FullName.ToLower() == "spiexternalservice.spiextendedservice")
+                                    if (interfaces[i].FullName.ToLower() == "spiexternalservice.spiextendedservice")
                                     {
-                                        methodinfoArry = t.GetInterfaceMap(obje[i]).TargetMethods;
-                                        methodinfoArryClass = t.GetInterfaceMap(obje[i]).InterfaceMethods;
+                                        methodinfoArry = t.GetInterfaceMap(interfaces[i]).TargetMethods;
+                                        methodinfoArryClass = t.GetInterfaceMap(interfaces[i]).InterfaceMethods;
                                         break;
                                     }
                                 }
@@ -130,11 +130,11 @@ namespace Melradex.DataModel.Rules
                                     if (miMember.Name.ToLower().TrimEnd() == strFunctionName.ToLower().TrimEnd())
                                     {
                                         bIsFunctionExist = true;
-                                        ParameterInfo[] pram = miMember.GetParameters();
-                                        object[] functionArguments = new object[pram.Length];
-                                        for (int j = 0; j < pram.Length; j++, nArgCount++)
+                                        ParameterInfo[] parameters = miMember.GetParameters();
+                                        object[] functionArguments = new object[parameters.Length];
+                                        for (int j = 0; j < parameters.Length; j++, nArgCount++)
                                         {
-                                            ParameterInfo param = pram[j];
+                                            ParameterInfo param = parameters[j];
                                             Type ParDataType = param.ParameterType;
 
                                             if (ParDataType.Name.ToLower().Contains("parminfo"))
