@@ -123,7 +123,7 @@ namespace Melradex.DataModel.Rules
                 var text2 = ItemTag(Index);
                 if (!string.IsNullOrEmpty(text2))
                 {
-                    if (text2 != "")
+                    if (text2 != "E_FAIL")
                     {
                         result = Melradex.Core.Initialize.Global.Instance.Proxy.InvokeFunction("getvalue", text2 + "!" + Convert.ToString(Index),
                             "SSL", Global.objMainInterface);

@@ -226,6 +226,14 @@ namespace Melradex.DataModel.Rules
 			{
 				return this.m_Compare_Empty;
 			}
+			if (Convert.ToInt32(CodeList.eCompareConstants.Compare_Even) == eTemp)
+			{
+				return this.m_Compare_Even;
+			}
+			if (Convert.ToInt32(CodeList.eCompareConstants.Compare_Odd) == eTemp)
+			{
+				return this.m_Compare_Odd;
+			}
 			if (Convert.ToInt32(CodeList.eCompareConstants.Compare_Uniqueness) == eTemp)
 			{
 				return this.m_Compare_Uniqueness;

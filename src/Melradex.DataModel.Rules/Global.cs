@@ -83,6 +83,10 @@ namespace Melradex.DataModel.Rules
             }
             catch (Exception)
             {
+                if (w != null)
+                {
+                    try { w.Close(); } catch { }
+                }
             }
         }
         public static void WritelogRuleInconsistency(string sMessage)

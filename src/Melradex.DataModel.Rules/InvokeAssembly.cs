@@ -124,7 +124,7 @@ namespace Melradex.DataModel.Rules
                                     }
                                 }
 
-                                foreach (MethodInfo miMember in methodinfoArryClass)
+                                foreach (MethodInfo miMember in methodinfoArryClass ?? new MethodInfo[0])
                                 {
                                     // Checking for the method
                                     if (miMember.Name.ToLower().TrimEnd() == strFunctionName.ToLower().TrimEnd())
@@ -188,7 +188,7 @@ namespace Melradex.DataModel.Rules
                                             {
                                                 try
                                                 {
-                                                    functionArguments[nArgCount] = Convert.ToString(stResult[nArgCount]);
+                                                    functionArguments[nArgCount] = Convert.ChangeType(stResult[nArgCount], ParDataType);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -365,6 +365,8 @@ namespace Melradex.DataModel.Rules
                     catch (Exception Ex)
                     {
                         ErrorText = Ex.Message + " " + FileName;
+                        ErrorCode = -200;
+                        return;
                     }
 
                     Type[] pluginTypes = null;

@@ -89,7 +89,7 @@ namespace Melradex.DataModel.Rules
                 sItemName = drs[0]["Name"].ToString();
                 drs = DsAttributeList.Tables[0].Select("ItemName = '" + sItemName + "'");
 
-                if (drs.Length != 0)
+                if (drs.Length >= ItemServ.GetItemAttributesCount(sItemName))
                     return; //Attributes already loaded
 
                 string[] ItemAttributes = null;
@@ -103,7 +103,7 @@ namespace Melradex.DataModel.Rules
                 DataRow newrowatt;
                 for (long i = 0; i < ItemAttributes.Length; i++)
                 {
-                    if (ItemAttributes[i] != null)
+                    if (ItemAttributes[i] != null && DsAttributeList.Tables[0].Select("ID = " + AttrId[i]).Length == 0)
                     {
                         newrowatt = DsAttributeList.Tables[0].NewRow();
                         newrowatt["Name"] = ItemAttributes[i];
@@ -173,16 +173,16 @@ namespace Melradex.DataModel.Rules
         }
         public string GetLookupName(long nAttributeID)
         {
-            return ItemServ.GetAttrDataByID(Convert.ToInt16(nAttributeID), "ReferenceToAttr", false);
+            return ItemServ.GetAttrDataByID(Convert.ToInt32(nAttributeID), "ReferenceToAttr", false);
         }
 
         public string GetAttributeNameFrom (long nAttributeID)
         {
-            return ItemServ.GetAttrDataByID(Convert.ToInt16(nAttributeID), "ReferenceToAttr", false);
+            return ItemServ.GetAttrDataByID(Convert.ToInt32(nAttributeID), "ReferenceToAttr", false);
         }
         public string IsEnumData(long nAttributeID)
         {
-            return ItemServ.GetAttrDataByID(Convert.ToInt16(nAttributeID), "IsEnum", false);
+            return ItemServ.GetAttrDataByID(Convert.ToInt32(nAttributeID), "IsEnum", false);
         }
         public string GetTypeName(string sType)
         {
@@ -348,7 +348,7 @@ namespace Melradex.DataModel.Rules
             string[] ListDescription = null;
             try
             {
-                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt16(nAttrID), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
+                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt32(nAttrID), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
                 {
                     return "-1";
                 }
@@ -377,7 +377,7 @@ namespace Melradex.DataModel.Rules
             string[] ListDescription = null;
             try
             {
-                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt16(nAttrID), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
+                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt32(nAttrID), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
                 {
                     return "-1";
                 }
@@ -437,11 +437,11 @@ namespace Melradex.DataModel.Rules
 
             sQueryToUse = "ReferencedFromSQL";
 
-            sQry = ItemServ.GetAttrDataByID(Convert.ToInt16(nAttrId), sQueryToUse, false);
+            sQry = ItemServ.GetAttrDataByID(Convert.ToInt32(nAttrId), sQueryToUse, false);
             if (sQry == null || sQry == "")
             {
                 sQueryToUse = "ReferenceToSQL";
-                sQry = ItemServ.GetAttrDataByID(Convert.ToInt16(nAttrId), sQueryToUse, false);
+                sQry = ItemServ.GetAttrDataByID(Convert.ToInt32(nAttrId), sQueryToUse, false);
             }
 
             if (sQry == null)
@@ -461,7 +461,7 @@ namespace Melradex.DataModel.Rules
 
             try
             {
-                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt16(nAttrId), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
+                if (ItemServ.GetAttrEnumByIDEX(Convert.ToInt32(nAttrId), ref ListIndex, ref ListNumer, ref ListName, ref ListDisplayName, ref ListDescription) < 0)
                 {
                     return result;
                 }
@@ -676,18 +676,18 @@ namespace Melradex.DataModel.Rules
             long nAttId = -1;
             try
             {
-                DataRow[] drs = DsItemList.Tables[0].Select("DisplayName = '" + sItem + "'");
+                DataRow[] drs = DsItemList.Tables[0].Select("DisplayName = '" + sItem.Replace("'", "''") + "'");
                 if (drs.Length != 0)// it was an item name
                     sItem = drs[0]["Name"].ToString();
 
-                drs = DsAttributeList.Tables[0].Select("DisplayName = '" + sAttribute + "' and ItemName = '" + sItem + "'");
+                drs = DsAttributeList.Tables[0].Select("DisplayName = '" + sAttribute.Replace("'", "''") + "' and ItemName = '" + sItem.Replace("'", "''") + "'");
 
                 if (drs == null)
                     return nAttId;
 
                 if ((drs.Length < 1) && DsRelationList.Tables[0].Rows.Count>0)// maybe it is an relation
                 {
-                    drs = DsRelationList.Tables[0].Select("Name = '" + sItem + "'");
+                    drs = DsRelationList.Tables[0].Select("Name = '" + sItem.Replace("'", "''") + "'");
                     if (drs.Length != 0)// it was a relation name
                     {
                         sItem = drs[0]["ItemID"].ToString();
@@ -696,7 +696,7 @@ namespace Melradex.DataModel.Rules
                             return nAttId;
                         sItem = drs[0]["Name"].ToString();
                     }
-                    drs = DsAttributeList.Tables[0].Select("DisplayName = '" + sAttribute + "' and ItemName = '" + sItem + "'");
+                    drs = DsAttributeList.Tables[0].Select("DisplayName = '" + sAttribute.Replace("'", "''") + "' and ItemName = '" + sItem.Replace("'", "''") + "'");
                 }
 
                 if (drs.Length < 1)
@@ -728,7 +728,7 @@ namespace Melradex.DataModel.Rules
             string[] OutRelationListName = null;
             int[] OutRelationListRelationID = null;
             int[] OutRelationSessionID = null;
-            ItemServ.GetItemRelationsEX(Convert.ToInt16(nSourceItemID), ref OutRelationListName, ref OutRelationListRelationID, ref OutRelationSessionID);
+            ItemServ.GetItemRelationsEX(Convert.ToInt32(nSourceItemID), ref OutRelationListName, ref OutRelationListRelationID, ref OutRelationSessionID);
             if (OutRelationSessionID == null || OutRelationListRelationID == null)
                 return "";
             for (long i = 0; i < OutRelationListRelationID.Length; i++)
@@ -754,7 +754,7 @@ namespace Melradex.DataModel.Rules
             DataRow newrow;
             try
             {
-                ItemServ.GetItemRelationsEX(Convert.ToInt16(nItemID), ref OutRelationListName, ref OutRelationListRelationID, ref OutRelationSessionID);
+                ItemServ.GetItemRelationsEX(Convert.ToInt32(nItemID), ref OutRelationListName, ref OutRelationListRelationID, ref OutRelationSessionID);
                 CreateRelationDsTable();
 
                 if ((OutRelationSessionID == null) || (OutRelationListRelationID == null))
@@ -776,7 +776,7 @@ namespace Melradex.DataModel.Rules
         }
 
         //  GET DD ITEM LIST -----------------
-        public void GetDDItemList()
+        public long GetDDItemList()
         {
             //Loads a list of all items in the dictionary.
 
@@ -789,12 +789,12 @@ namespace Melradex.DataModel.Rules
             {
                 if (CreateItemDsTable() == -1)
                 {
-                    return;// dataset created already
+                    return 0;// dataset created already
                 }
                 ItemServ.GetDDItemListEX(ref OutItemList, ref OutIDList, ref OutDisplayNameList);
                 if (OutItemList == null)
                 {
-                    return;
+                    return 0;
                 }
 
                 for (long i = 0; i < OutItemList.Length; i++)
@@ -811,8 +811,13 @@ namespace Melradex.DataModel.Rules
 
                     }
                 }
+                return 0;
             }
-            catch { }
+            catch
+            {
+                DsItemList.Tables.Clear();
+                return -1;
+            }
         }
 
         private long CreateAttributeTable()

@@ -83,7 +83,7 @@ namespace Melradex.DataModel.Rules
         }
         public void AddRelation(long nItemNew, long IndexNew, long lRelationId)
         {
-            long nFree = 0L;
+            long nFree = this.strRelation.Length;
             for (long i = 0L; i < this.strRelation.Length; i++)
             {
                 if (this.strRelation[i].BoIndex == 0L)
@@ -163,7 +163,10 @@ namespace Melradex.DataModel.Rules
             {
                 return Convert.ToInt32(nResult);
             }
-            this.DDService.GetDDItemList();
+            if (this.DDService.GetDDItemList() < 0L)
+            {
+                return -1L;
+            }
             return Convert.ToInt32(nResult);
         }
 
@@ -1745,7 +1748,7 @@ namespace Melradex.DataModel.Rules
                     {
                         if ((bPropertyChanged && bModified1) || !bPropertyChanged)
                         {
-                            result = Global.BoInterface.SetValue(sAttribute1, sValue2, indexBo1);
+                            result = this.SetDataBo(indexBo1, sAttribute1, sValue2, sFunc1, nStart1, nLen1);
                             if (result < 0L)
                             {
                                 this.LogSetValueError(indexBo1);
@@ -1842,7 +1845,7 @@ namespace Melradex.DataModel.Rules
             switch (sFunc.ToLower())
             {
                 case "substring":
-                    if (nStart < 0L)
+                    if (nStart < 1L)
                     {
                         return sCurrentValue;
                     }
@@ -3020,7 +3023,7 @@ namespace Melradex.DataModel.Rules
                 }
                 else if (sOper == this.RCode.m_Compare_Even)
                 {
-                    if (sType1 == "integer" && sType2 == "integer")
+                    if (sType1 == "integer")
                     {
                         long nValue = Convert.ToInt32(LHS);
                         if (nValue == nValue / 2L * 2L)
@@ -3031,7 +3034,7 @@ namespace Melradex.DataModel.Rules
                 }
                 else if (sOper == this.RCode.m_Compare_Odd)
                 {
-                    if (sType1 == "integer" && sType2 == "integer")
+                    if (sType1 == "integer")
                     {
                         long nValue = Convert.ToInt32(LHS);
                         if (nValue != nValue / 2L * 2L)

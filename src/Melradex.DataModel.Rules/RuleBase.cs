@@ -553,6 +553,13 @@ namespace Melradex.DataModel.Rules
             {
                 foreach (System.Data.DataRow row in drRow)
                 {
+                    foreach (System.Data.DataRow drCond in RuleBase.DsRuleCond.Tables[0].Select("rule_id = " + row["rule_id"].ToString()))
+                    {
+                        if (drCond["DbStat"].ToString() == "I")
+                            drCond.Delete();
+                        else
+                            drCond["DbStat"] = "D";
+                    }
                     if (row[os.Tables[0].Columns.Count - 1].ToString() == "I")
                         row.Delete();
                     else
@@ -1187,11 +1194,11 @@ namespace Melradex.DataModel.Rules
             drNew["relation_id"] = RuleDataTmp.RelationID;
             if (bNew) DsRuleData.Tables[0].Rows.Add(drNew);
 
-            UpdateRuleCond(lRuleId);
+            if (UpdateRuleCond(lRuleId) < 0) return -1;
             return lRuleId;
         }
 
-        private void UpdateRuleCond(long nRuleID)
+        private long UpdateRuleCond(long nRuleID)
         {
             System.Data.DataRow[] drRows;
             System.Data.DataRow drNew;
@@ -1246,8 +1253,10 @@ namespace Melradex.DataModel.Rules
                 drNew["rule_status"] = objItem.RuleStatus;
                 drNew["logical_oper"] = objItem.LogicalOper;
                 drNew["type_consistency"] = objItem.TypeConsistency;
+                if (sErr != "") return -1;
                 DsRuleCond.Tables[0].Rows.Add(drNew);
             }
+            return 1;
         }
 
         public bool CheckUniquenessRuleName(string sName, bool bNew)

@@ -250,7 +250,7 @@ namespace Melradex.DataModel.Rules
                         {
                             if (sError != "")
                             {
-                                sError = sError + "~r~n";
+                                sError = sError + "\r\n";
                             }
                             sError = sError + "The software has detected a rule inconsistency. Rule name:'" + objRow["Name"] + "'";
 
@@ -284,6 +284,7 @@ namespace Melradex.DataModel.Rules
                 objView.ShowDialog();  //Open viewing window
 
                 bSolutions = objView.GetAcceptFlag;
+                objView.Dispose();
             }
 
             //Perform Solutions if accepted.
@@ -468,7 +469,7 @@ namespace Melradex.DataModel.Rules
             switch (sFunc.ToLower())
             {
                 case "substring":
-                    if (nStart < 0)
+                    if (nStart < 1)
                     {
                         return sCurrentValue;
                     }

@@ -1,5 +1,5 @@
 // The plug-in the sample rules 'Steam range' (Custom Validation) and 'Water range' (Custom Update) name,
-// and the Custom Update on loops that the tests add.
+// the Custom Update on loops that the tests add, and RangeTable, a class that is no service.
 using System;
 using SPIExternalService;
 
@@ -46,5 +46,9 @@ namespace RulePlugin
         {
             return m_nErrCode;
         }
+    }
+
+    public class RangeTable
+    {
     }
 }

@@ -86,6 +86,33 @@ namespace RuleTests
         }
 
         [Fact]
+        public void EvenAndOddTestTheValueAlone()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Even id', 1, 0, 0, 0", "4502, 'C', 1, 101, 0, 0, 0, 11, 3, ''");
+            long nIndex = objSession.NewBo("instrument", "instrument_id=3", "tag_name=FT-101", "range_min=0", "range_max=50");
+
+            Assert.Equal(3, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+
+            objSession.Rules.OpenRuleBuffer();
+            objSession.Rules.SetValue("instrument_id", "4", nIndex);
+            objSession.Rules.CheckItemRules(0, false, 1, nIndex);
+            Assert.Empty(objSession.Buffer().Select("Name = 'Even id'"));
+        }
+
+        [Fact]
+        public void ABidirectionalCopyWritesIntoALookupAttribute()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Steam by default', 1, 0, 0, 0", "4502, 'C', 1, 109, 0, 106, 6, 1, 2, '2'");
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "fluid_id=1", "range_min=0", "range_max=50");
+
+            objSession.Rules.CheckItemRules(0, false, 1, nIndex);
+
+            Assert.Equal("Steam", objSession.Rules.GetValue("fluid_id", nIndex));
+        }
+
+        [Fact]
         public void AFailedHostCallIsAFailure()
         {
             Session objSession = new Session();

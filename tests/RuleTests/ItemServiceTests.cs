@@ -1,5 +1,6 @@
 using System.Linq;
 using Melradex.DataModel.Rules;
+using Melradex.Shared.DataConnection;
 using Xunit;
 
 namespace RuleTests
@@ -45,6 +46,20 @@ namespace RuleTests
             Assert.Equal("select loop_name from loops where loop_id = ?", objItems.GetReferenceSql(103));
             Assert.Equal("instrument_spec.spec_sheet", objItems.GetReferencedAttributeName("instrument", "spec_sheet"));
             Assert.Equal("instrument", objItems.GetTableNameforItem("instrument"));
+        }
+
+        [Fact]
+        public void FindsHiddenQuotedAndHighNumberedAttributes()
+        {
+            ItemService objItems = OpenDictionary();
+            SqlExecuter.Instance.InsertOrUpdate("insert into dd_attribute (attributeid, itemid, name, displayname, columnname, basetable, datatype, isenum)"
+                + " values (40000, 1, 'state', 'Operator''s Status', 'status', 'instrument', 'long', 'Y')");
+            objItems.GetAttributeList("Instrument", false);
+            objItems.RetrieveAttributeListbyItemId(1);
+
+            Assert.Equal("instrument_id", objItems.GetAttributeName2(101));
+            Assert.Equal(40000, objItems.GetAttributeId("Instrument", "Operator's Status"));
+            Assert.Equal("Spare", objItems.GetEnumText(40000, "2"));
         }
     }
 }

@@ -58,6 +58,18 @@ namespace RuleTests
         }
 
         [Fact]
+        public void AClassThatIsNoServiceHasNoFunction()
+        {
+            Session objSession = new Session();
+            objSession.AddRule("4002, 'Range table', 1, 0, 0, 0", "4502, 'C', 1, 107, 0, 0, 0, 15, 3, 'RulePlugin.RangeTable'");
+            long nIndex = objSession.NewBo("instrument", "tag_name=FT-101", "range_min=0", "range_max=50");
+
+            Assert.Equal(3, objSession.Rules.CheckItemRules(0, false, 1, nIndex));
+
+            Assert.Equal("Custom Validation failed. Function not found", objSession.Row("Range table")["Description"]);
+        }
+
+        [Fact]
         public void AMissingPluginIsAnInconsistency()
         {
             string sEmpty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;

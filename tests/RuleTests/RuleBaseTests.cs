@@ -80,6 +80,9 @@ namespace RuleTests
             Assert.Equal("N", Rows(objBase.GetRuleData, "rule_id = 4001").Single()["enable_flg"]);
             Assert.Equal(102, Rows(objBase.GetRuleCondition, "rule_id = 4001").Single()["attribute1_id"]);
             Assert.Empty(Rows(objBase.GetEnabledRuleData, "rule_id = 4001"));
+
+            SqlExecuter.Instance.InsertOrUpdate("drop table id_counter");
+            Assert.Equal(-1, objBase.UpdateDsRuleProperty());
         }
 
         [Fact]
@@ -116,6 +119,7 @@ namespace RuleTests
             Assert.Equal(new object[] { 3 }, objBase.GetGroupDset.Tables[0].Rows.Cast<DataRow>().Select(row => row["group_id"]));
             Assert.Empty(objBase.GetRuleData.Tables[0].Rows);
             Assert.Empty(Rows(objBase.GetRuleCondition, "rule_id = 4001"));
+            Assert.Empty(SqlExecuter.Instance.Query("select rule_id from rule_detail").Rows);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Data;
 using System.Linq;
 using Melradex.DataModel.Rules;
+using Melradex.Shared.DataConnection;
 using Xunit;
 
 namespace RuleTests
@@ -28,6 +29,18 @@ namespace RuleTests
             objRules.getSPISession(null);
 
             Assert.Equal(-1, objRules.OpenRuleSession(Session.ConnectionString + ";Password=wrong"));
+        }
+
+        [Fact]
+        public void AnUnreadableDictionaryFailsTheRuleService()
+        {
+            Session.LoadSample();
+            BoWrapper objRules = new BoWrapper();
+            objRules.getSPISession(null);
+            Assert.Equal(0, objRules.OpenRuleSession(Session.ConnectionString));
+            SqlExecuter.Instance.InsertOrUpdate("drop table dd_item");
+
+            Assert.Equal(-1, objRules.OpenRuleService());
         }
     }
 }
