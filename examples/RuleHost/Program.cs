@@ -12,11 +12,13 @@ namespace RuleHost
     /// </summary>
     public static class Program
     {
+        private const string Usage = "Usage: RuleHost.exe \"connection string\" item-type [--batch N] property=value ...";
+
         public static int Main(string[] args)
         {
             if (args.Length < 2)
             {
-                Console.WriteLine("Usage: RuleHost.exe \"connection string\" item-type [--batch N] property=value ...");
+                Console.WriteLine(Usage);
                 return 2;
             }
 
@@ -38,6 +40,11 @@ namespace RuleHost
             bool bBatch = nBatch >= 0;
             if (bBatch)
             {
+                if (nBatch + 1 >= sValues.Count)
+                {
+                    Console.WriteLine(Usage);
+                    return 2;
+                }
                 objRules.BatchModeParm(true, Convert.ToInt64(sValues[nBatch + 1]));
                 sValues.RemoveRange(nBatch, 2);
             }
@@ -46,6 +53,11 @@ namespace RuleHost
             foreach (string sValue in sValues)
             {
                 int nEqual = sValue.IndexOf('=');
+                if (nEqual < 0)
+                {
+                    Console.WriteLine(Usage);
+                    return 2;
+                }
                 objRules.SetValue(sValue.Substring(0, nEqual), sValue.Substring(nEqual + 1), nIndex);
             }
 
