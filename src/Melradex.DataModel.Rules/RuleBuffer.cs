@@ -334,7 +334,7 @@ namespace Melradex.DataModel.Rules
                 {
                     foreach (DataRow dr in dsBuffer.Tables[0].Rows)
                     {
-                        if (dr["ItemModified"] != null)
+                        if (dr["ItemModified"] != DBNull.Value)
                         {
                             if (Convert.ToInt16(dr["ItemModified"]) == 1 || dr["Value2Flg"].ToString() == "1")
                             {

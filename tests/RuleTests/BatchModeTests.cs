@@ -48,6 +48,21 @@ namespace RuleTests
         }
 
         [Fact]
+        public void ModeTwoPassesOverARowWhoseItemsAreUnmodified()
+        {
+            Session objSession = new Session();
+            objSession.Rules.BatchModeParm(true, 2);
+            long nInstrument = objSession.LoadBo("instrument", "instrument_id=1", "tag_name=FT-100", "loop_id=1", "service=Flow");
+            long nLoop = objSession.LoadBo("loop", "loop_id=1", "loop_name=L-100", "loop_service=Level");
+            objSession.Host.Relate(nInstrument, 1, nLoop);
+            Assert.Equal(2, objSession.Rules.CheckItemRules(0, false, 1, nInstrument));
+
+            Assert.True(objSession.Rules.ViewBuffer());
+
+            Assert.Equal("Level", objSession.Rules.GetValue("loop_service", nLoop));
+        }
+
+        [Fact]
         public void AnErrorIsLoggedAndRefused()
         {
             Session objSession = new Session();
