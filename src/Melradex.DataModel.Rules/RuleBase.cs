@@ -553,17 +553,8 @@ namespace Melradex.DataModel.Rules
             {
                 foreach (System.Data.DataRow row in drRow)
                 {
-                    foreach (System.Data.DataRow drCond in RuleBase.DsRuleCond.Tables[0].Select("rule_id = " + row["rule_id"].ToString()))
-                    {
-                        if (drCond["DbStat"].ToString() == "I")
-                            drCond.Delete();
-                        else
-                            drCond["DbStat"] = "D";
-                    }
-                    if (row[os.Tables[0].Columns.Count - 1].ToString() == "I")
-                        row.Delete();
-                    else
-                        row[os.Tables[0].Columns.Count - 1] = "D";
+                    string sKeyNode = "";
+                    DeleteRule(Convert.ToInt32(row["rule_id"]), ref sKeyNode);
                 }
             }
 
